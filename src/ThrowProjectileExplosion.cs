@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent(typeof(ThrowProjectile))]
+public abstract class ThrowProjectileExplosion : MonoBehaviour
+{
+	public abstract void StartExplosion();
+}

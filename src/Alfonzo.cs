@@ -122,7 +122,7 @@ public class Alfonzo : EnemyObject {
 	protected override void InitAttack() {
 		base.InitAttack();
 
-		if ( m_DamageState == DamageState.Hp_Normal ) {
+		if ( m_DamageState == DamageState.Normal ) {
 			m_Speed = speed;
 		}
 		else {
@@ -340,7 +340,7 @@ public class Alfonzo : EnemyObject {
 		m_IsInFlameFire = false;
 		m_IsInGrondFlame = false;
 
-		if ( m_DamageState == DamageState.Hp_Normal ) {
+		if ( m_DamageState == DamageState.Normal ) {
 			SoundManager.Instance.PlayEffect( provokeClip );
 		}
 		else {
@@ -493,7 +493,7 @@ public class Alfonzo : EnemyObject {
 			m_FlameSpeed = provokeFlameSpeed;
 			m_FlameLifeTime = provokeFlameLifeTime;
 		}
-		else if ( m_DamageState == DamageState.Hp_Normal ) {
+		else if ( m_DamageState == DamageState.Normal ) {
 			m_FlameInterval = flameInterval;
 			m_FlameSpeed = flameSpeed;
 			m_FlameLifeTime = flameLifeTime;

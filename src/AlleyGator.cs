@@ -149,7 +149,7 @@ public class AlleyGator : EnemyObject {
 
 		// The pattern restarts from its first entry each time the damage state changes.
 		m_AttackIndex = 0u;
-		if ( m_DamageState == DamageState.Hp_Normal ) {
+		if ( m_DamageState == DamageState.Normal ) {
 			m_AttackPattern = attackPattern;
 			
 			// The left start angle of 0 is a placeholder; OnStartAttack1LeftProjectile sets a
@@ -281,7 +281,7 @@ public class AlleyGator : EnemyObject {
 		invincible = true;
 		StopAllProjectiles( false );
 
-		if ( m_DamageState == DamageState.Hp_Normal ) {
+		if ( m_DamageState == DamageState.Normal ) {
 			base.StartProvoke();
 		}
 		else {

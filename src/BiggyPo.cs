@@ -117,7 +117,7 @@ public class BiggyPo : EnemyObject
         // replaces counts, speeds and intervals for the next attack.
         base.InitAttack();
         // 일반 상태
-        if (m_DamageState == MovingObject.DamageState.Normal)
+        if (m_DamageState == EnemyObject.DamageState.Normal)
         {
             // 코 공격 초기화
             scatterProjectiles_Left.Init(noseLeftPositionTransform, k_NoseAttackAngle, noseScatterRange, noseScatterCount, noseScatterInterval, noseScatterSpeed);
@@ -292,7 +292,7 @@ public class BiggyPo : EnemyObject
     {
         // The burst count follows the current damage state, since Attack_Interval takes it per
         // call instead of from Init.
-        if (m_DamageState == MovingObject.DamageState.Normal)
+        if (m_DamageState == EnemyObject.DamageState.Normal)
         {
             circleProjectiles_Left.Attack_Interval(noseCircleIntervalCount);
             circleProjectiles_Right.Attack_Interval(noseCircleIntervalCount);

@@ -102,7 +102,7 @@ public class Blactop : EnemyObject
         m_ProjectileController.Init();
 
         // 일반 상태
-        if (m_DamageState == MovingObject.DamageState.Normal)
+        if (m_DamageState == EnemyObject.DamageState.Normal)
         {
             // 기본 이동 속도 유지
             m_Speed = speed;
@@ -290,7 +290,7 @@ public class Blactop : EnemyObject
     {
         base.PostSetState();
         // 노말 상태면
-        if (m_DamageState == MovingObject.DamageState.Normal)
+        if (m_DamageState == EnemyObject.DamageState.Normal)
         {
             return;
         }

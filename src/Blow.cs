@@ -173,7 +173,7 @@ public class Blow : EnemyObject
         totalJumpCount = 0;
         if (!isBigBlow)
         {
-            ChangeDamagedImage(changeImg: false);
+            ChangeDamagedImage(isForce: false);
         }
     }
 
@@ -425,13 +425,13 @@ public class Blow : EnemyObject
 
     private void StartSpread()
     {
-        Projectile projectile = projectileController.StartProjectile(spreadPrefab.name, base.transform.position, 0f, 0f, 0f, true, spreadLifeTime, isUnscaledProjectile: false, ignorePause: false);
+        Projectile projectile = projectileController.StartProjectile(spreadPrefab.name, base.transform.position, 0f, 0f, 0f, true, spreadLifeTime);
         projectile.transform.localScale = base.transform.localScale;
     }
 
     private void StartMoveTrace()
     {
-        Projectile projectile = projectileController.StartProjectile(moveTracePrefab.name, base.transform.position, 0f, 0f, 0f, true, moveTraceLifeTime, isUnscaledProjectile: false, ignorePause: false);
+        Projectile projectile = projectileController.StartProjectile(moveTracePrefab.name, base.transform.position, 0f, 0f, 0f, true, moveTraceLifeTime);
         projectile.transform.localScale = base.transform.localScale * UnityEngine.Random.Range(0.7f, 1.4f);
     }
 
@@ -457,7 +457,7 @@ public class Blow : EnemyObject
         Vector3 vector = (Vector3)(Utils.RandomOnUnitCircle() * 0.95f * 1f * base.transform.localScale.x);
         vector = new Vector3(vector.x, vector.y * 0.3f, 0f);
         // Lifetime is spreadLifeTime plus or minus 5 s; at the default 5 it ranges from 0 to 10 s.
-        projectileController.StartProjectile(traceFlamePrefab.name, base.transform.position + vector, 0f, 0f, 0f, true, UnityEngine.Random.Range(spreadLifeTime - 5f, spreadLifeTime + 5f), isUnscaledProjectile: false, ignorePause: false);
+        projectileController.StartProjectile(traceFlamePrefab.name, base.transform.position + vector, 0f, 0f, 0f, true, UnityEngine.Random.Range(spreadLifeTime - 5f, spreadLifeTime + 5f));
     }
 
     public void OnPlaySound_Vibration()

@@ -73,7 +73,7 @@ public class Brock : EnemyObject
         base.InitAttack();
         // The first damage state uses base values; later states use the damaged values and a
         // faster walk, e.g. speed 2 becomes 3 at a rate of 1.5.
-        if (m_DamageState == EnemyObject.DamageState.First)
+        if (m_DamageState == EnemyObject.DamageState.Normal)
         {
             m_Speed = speed;
             linearProjectiles.SetSpeed(projectileSpeed);

@@ -43,7 +43,7 @@ public class CircleProjectiles : MonoBehaviour
         m_ProjectileController.Init();
     }
 
-    public void Init(Transform attackTransform, float newSpeed, int newCount, float rotationSpeed, float attackInterval, float angle = 0f, bool isLookDirectionAtStart = false)
+    public void Init(Transform attackTransform, float newSpeed, int newCount, float rotationSpeed = 0f, float attackInterval = 0f, float angle = 0f, bool isLookDirectionAtStart = false)
     {
         CancelInvoke();
 

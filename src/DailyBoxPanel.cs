@@ -199,7 +199,7 @@ public class DailyBoxPanel : MonoBehaviour
 			{
 				// Integer Random.Range picks a uniform index from 0 to Count minus 1.
 				m_SelectedShopSchematic = availableShopSchematicList[Random.Range(0, availableShopSchematicList.Count)];
-				Global.Instance.AddItem(m_SelectedShopSchematic);
+				Global.Instance.AddItem(m_SelectedShopSchematic, 1);
 			}
 			else
 			{
@@ -235,7 +235,7 @@ public class DailyBoxPanel : MonoBehaviour
 					m_SelectedNormalSchematic = m_RandomSlotList[Random.Range(0, m_RandomSlotList.Count)];
 					if (string.IsNullOrEmpty(m_SelectedNormalSchematic) == false)
 					{
-						Global.Instance.AddItem(m_SelectedNormalSchematic);
+						Global.Instance.AddItem(m_SelectedNormalSchematic, 1);
 					}
 				}
 				else
@@ -276,7 +276,7 @@ public class DailyBoxPanel : MonoBehaviour
 			m_SelectedCartridge = m_RandomSlotList[Random.Range(0, m_RandomSlotList.Count)];
 			if (string.IsNullOrEmpty(m_SelectedCartridge) == false)
 			{
-				Global.Instance.AddItem(m_SelectedCartridge);
+				Global.Instance.AddItem(m_SelectedCartridge, 1);
 			}
 
 			// 금화 : 10으로 나누어 떨어지게 지급

@@ -38,7 +38,7 @@ public class DoorKey : Item
                 OnDeactive();
             }
             else if (m_ObtainerTransform.gameObject.activeSelf == false
-                     || m_Obtainer.state == State.Die)
+                     || m_Obtainer.state == MovingObject.State.Die)
             {
                 CancelObtain();
             }

@@ -256,8 +256,8 @@ public class ElectricSoldier : EnemyObject
 		base.OnFinishDie();
 		
 		// The death dialogue runs only for the last enemy that died, or when there is no
-		// controller. It never runs for a mini boss. Otherwise the soldier goes straight to Solid.
-		if (m_EnemyType != EnemyType.MiniBoss 
+		// controller. It never runs for an assistant. Otherwise the soldier goes straight to Solid.
+		if (m_EnemyType != EnemyType.Assistant 
 		    && (m_EnemyController == null || m_EnemyController.lastDeadEnemyTransform == gameObject.transform))
 		{
 			if (m_EnemyController != null)
@@ -281,7 +281,7 @@ public class ElectricSoldier : EnemyObject
 	{
 		base.OnFinishSolid();
 		
-		if(m_EnemyType != EnemyType.MiniBoss)
+		if(m_EnemyType != EnemyType.Assistant)
 		{
 			if (m_EnemyController == null || m_EnemyController.lastDeadEnemyTransform == gameObject.transform)
 			{

@@ -154,8 +154,8 @@ public class Eugen : EnemyObject
             // 공격2
             circleProjectiles.Init(rangeProjectileStartPosition,
                     circleProjectileSpeed, circleProjectileCount,
-                    startPositionOffet: 0, angleOffset: 0, startAngle: -90,
-                    enableAutoAngle: true);
+                    rotationSpeed: 0, attackInterval: 0, angle: -90,
+                    isLookDirectionAtStart: true);
             linearProjectiles.Init(breathProjectileStartPosition, breathProjectileSpeed,
             breathProjectileLifeDistance);
             breathProjectiles2.Init(null, 90f, breathProjectile2Angle,
@@ -163,11 +163,11 @@ public class Eugen : EnemyObject
         }
         // 공격2
         rangeProjectiles.Init(rangeProjectileStartPosition.transform,
-            startPositionOffset: 0, range: rangeProjectileRange,
+            angle: 0, range: rangeProjectileRange,
                                       speed: rangeProjectileSpeed,
-                         countAtOneTime: rangeProjectileCount,
-                           intervalTime: rangeProjectileInterval,
-                     intervalCountRange: rangeProjectileIntervalCount);
+                         count: rangeProjectileCount,
+                           interval: rangeProjectileInterval,
+                     intervalCount: rangeProjectileIntervalCount);
 
         m_FollowMove.Init(m_Speed, OnTargetArrivedEvent);
     }

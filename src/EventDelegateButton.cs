@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 [RequireComponent(typeof(UnityEngine.UI.Button))]
-public class EventDelegateButton : EventTrigger 
+public class EventDelegateButton : UnityEngine.EventSystems.EventTrigger 
 {
 	public FloatingJoystick joystick;
 	public UnityEngine.UI.Button button;

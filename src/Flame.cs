@@ -107,9 +107,9 @@ public class Flame : SecondaryWeaponObject, ITriggerReceiver
                 BaseObject baseObject = other.GetComponentInParent<BaseObject>();
                 if ( baseObject != null )
                 {
-                    // doEffect is false because a shared bomb id makes a run of flames count as a
-                    // single hit source.
-                    var isCrit = baseObject.OnHit( new HitInfo( m_Damage, transform.position, m_Direction, m_Speed, m_BombId, m_WeaponId, isFlameSentryGun:true, doEffect:false ) );
+                    // isContinuous skips the hit effects because a shared bomb id makes a run of
+                    // flames count as a single hit source.
+                    var isCrit = baseObject.OnHit( new HitInfo( m_Damage, transform.position, m_Direction, m_Speed, m_BombId, m_WeaponId, isContinuous:true ) );
                     if ( isCrit )
                     {
                         PlayExplosionSound();

@@ -222,7 +222,7 @@ public class GameResultManager : SceneSingleton<GameResultManager> {
             // The check may come back NewClear only once per mission; AddStageMissionClear below
             // records it so that later runs report AlreadyClear.
             MissionManager.MissionClearType missionClearType = MissionManager.Instance.IsCompleteMission(missionInfo, missionId, stageId);
-            if (missionClearType != MissionManager.MissionClearType.NotClear) {
+            if (missionClearType != MissionManager.MissionClearType.NoClear) {
                 missionInfoBoxArray[i].SetInfo(true, Utils.GetMissionDescription(missionInfo, true));
             }
             else {
@@ -239,8 +239,8 @@ public class GameResultManager : SceneSingleton<GameResultManager> {
                 alreadyGetMedalCount++;
             }
             
-            // The helmet requires every shown mission to be cleared; a single NotClear cancels it.
-            isNewHelmetGain = (missionClearType != MissionManager.MissionClearType.NotClear) && isNewHelmetGain;
+            // The helmet requires every shown mission to be cleared; a single NoClear cancels it.
+            isNewHelmetGain = (missionClearType != MissionManager.MissionClearType.NoClear) && isNewHelmetGain;
 
             medalObject = Instantiate(medalPrefab);
             // One medal is created per mission row, so child indices match mission order.

@@ -1449,7 +1449,7 @@ public class Global {
             return false;
         }
 
-        NewMarkManager.Instance.AddNew(NewMarkManager.NewIconMarkType.SachikaCoupon);
+        NewMarkManager.Instance.AddNew(NewMarkManager.NewIconMarkType.SachikaCoupon, string.Empty);
         if (newCount >= 7) {
             m_Difficulties[difficultyId].sachikaCoupon = 7;
             AddNewMenuDialogue("SachikaStageOpen");

@@ -217,7 +217,7 @@ public class Hans : EnemyObject
             dnaSpreadProjectiles.Init(
                 null,
                 attack1SpreadBulletSpeed,
-                fireAngleCriteria : 90f);
+                0f, startAngle: 90f, angleSpeed: 0f);
         }
         else
         {
@@ -244,7 +244,7 @@ public class Hans : EnemyObject
             dnaSpreadProjectiles.Init(
                 null,
                 attack1SpreadBulletSpeed_Damaged,
-                fireAngleCriteria: 90f);
+                0f, startAngle: 90f, angleSpeed: 0f);
         }
     }
 

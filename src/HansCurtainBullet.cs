@@ -25,7 +25,7 @@ public class HansCurtainBullet : MonoBehaviour
         SoundManager.Instance.PlayEffect(m_FireClip);
         if(m_SubBulletCount == 1)
         {
-            m_ProjectileController.StartProjectile(nameObject.name, transform.position, m_FireAngle, m_Speed, ignoreIncreaseBySpeed: true);
+            m_ProjectileController.StartProjectile(nameObject.name, transform.position, m_FireAngle, m_Speed);
         }
         else
         {
@@ -39,8 +39,7 @@ public class HansCurtainBullet : MonoBehaviour
                     nameObject.name,
                     transform.position,
                     fireAngle + i * (m_SubBulletMaxAngle / (m_SubBulletCount - 1)),
-                    m_Speed,
-                    ignoreIncreaseBySpeed: true);
+                    m_Speed);
             }
         }
     }

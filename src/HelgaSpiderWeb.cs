@@ -67,7 +67,7 @@ public class HelgaSpiderWeb : AnimationCurveProjectile {
 				m_ScreenTouchCount = 0;
 				m_TargetPlayer.inSpiderWeb = true;
 
-				SceneSingleton<StageManager>.Instance.StartScreenTouch (OnScreenTouch);
+				SceneSingleton<StageManager>.Instance.StartScreenTouch (OnScreenTouch, true);
 				Singleton<StageScoreManager>.Instance.AddSpiderWebCount ();
 				Singleton<StageScoreManager>.Instance.ToString ();
 

@@ -139,5 +139,31 @@ public class LinearProjectiles : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// A handle on one fired projectile, for callers that react to its end: a StartFire result
+    /// converts to it. Setting OnLifeDistanceDie sets the projectile's own callback, which runs when
+    /// the projectile has covered its life distance.
+    /// </summary>
+    public class LinearProjectilesController
+    {
+        private readonly Projectile m_Projectile;
+
+        public LinearProjectilesController(Projectile projectile)
+        {
+            m_Projectile = projectile;
+        }
+
+        public Projectile.LifeDistanceDieEvent OnLifeDistanceDie
+        {
+            get { return m_Projectile.OnLifeDistanceDie; }
+            set { m_Projectile.OnLifeDistanceDie = value; }
+        }
+
+        public static implicit operator LinearProjectilesController(Projectile projectile)
+        {
+            return new LinearProjectilesController(projectile);
+        }
+    }
+
 
 }

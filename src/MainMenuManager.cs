@@ -324,7 +324,7 @@ public class MainMenuManager : SceneSingleton<MainMenuManager>
 
     private void RateUsPopup()
     {
-        if (Global.Instance.rateUs == Global.RateUs.DontLike || Global.Instance.rateUs == Global.RateUs.Remind)
+        if (Global.Instance.rateUs == Global.RateUs.None || Global.Instance.rateUs == Global.RateUs.Remind)
         {
             GlobalUi.Instance.globalPopup.ShowRatingPopupPanel();
         }

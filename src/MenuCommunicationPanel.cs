@@ -431,7 +431,7 @@ public class MenuCommunicationPanel : MonoBehaviour
     {
         OnTutorialButtonClick();
 
-        SceneSingleton<MainMenuPopupManager>.Instance.ShowUpperGoldIncreasePopup(GameData.Instance.text["Popup_Tutorial_DevelopWeapon"]);
+        SceneSingleton<MainMenuPopupManager>.Instance.ShowUpperGoldIncreasePopup(GameData.Instance.text["Popup_Tutorial_DevelopWeapon"], 2.5f);
     }
 
     private void CreateTextBalloon(MenuDialogueInfo info)
@@ -440,7 +440,7 @@ public class MenuCommunicationPanel : MonoBehaviour
 
         if (info.characterName == "Popup")
         {
-            SceneSingleton<MainMenuPopupManager>.Instance.ShowUpperGoldIncreasePopup(message);
+            SceneSingleton<MainMenuPopupManager>.Instance.ShowUpperGoldIncreasePopup(message, 2.5f);
             ShowNextDialog();
         }
         else

@@ -52,7 +52,7 @@ public class MrToadie : Toadie {
 		m_FireballAngle = this.fireballAngle - (m_DamageState == DamageState.Damaged ? damagedFireballDecreaseAngle : 0);
 		m_FireballCount = fireballCount + (m_DamageState == DamageState.Damaged ? damagedFireBallIncreaseCount : 0);
 
-		fireThrowProjectiles.Init (fireThrowAttackPositionTransform, fireballSpeed, fireballLifeDistance, distanceBasedSpeedChange: false);
+		fireThrowProjectiles.Init (fireThrowAttackPositionTransform, fireballSpeed, fireballLifeDistance);
 
 		// The damaged value is subtracted from forceMagnitude, and the sign of the force sets
 		// which way it pulls.

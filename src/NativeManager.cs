@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Fyber;
 
 public class NativeManager : MonoBehaviour
 {

@@ -96,7 +96,7 @@ public class Paluda : EnemyObject
 		float fireInterval = Mathf.Max (0.002f, fireProjectilesInterval);
 		// Cast to int so any damage state other than the first uses the damaged arm count.
 		spiralProjectiles.directionCount = (int)m_DamageState == 0 ? projectileDirectionCount : projectileDirectionCount_Damaged;
-		spiralProjectiles.Init (attackPositionTransform, projectileSpeedRate * projectileSpeed, fireInterval, m_ProjectileStartAngle, projectileAngleSpeed, degreesPerSecond:projectileRotationSpeed);
+		spiralProjectiles.Init (attackPositionTransform, projectileSpeedRate * projectileSpeed, fireInterval, m_ProjectileStartAngle, projectileAngleSpeed, rotationSpeed:projectileRotationSpeed);
 	}
 
 	protected override void Update ()

@@ -266,7 +266,7 @@ public class Pascal2 : EnemyObject
 
 		// Every damage-dependent value is set here, so InitAttack must run again after the damage
 		// state changes for the harder values to apply.
-		if(m_DamageState == DAMAGE_STATE.normal)
+		if(m_DamageState == DamageState.Normal)
 		{
 			m_Speed = speed;
 			m_AttackPattern = attackPattern;
@@ -603,7 +603,7 @@ public class Pascal2 : EnemyObject
 		{
 			m_FollowMove.targetTransform = m_PlayerObject.transform;
 			m_IsMoveForAttack2 = false;
-			if(m_DamageState == DAMAGE_STATE.normal)
+			if(m_DamageState == DamageState.Normal)
 			{
 				SetState(State.Attack2);
 			}

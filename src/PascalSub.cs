@@ -93,7 +93,7 @@ public class PascalSub : EnemyObject
         if (littleToadieSpawner.IsAllSpawnComplete == false)
             return;
 
-        StageManager.Instance.WinGame(isEnemyDieFadeInOut, info);
+        StageManager.Instance.WinGame(isEnemyDieFadeInOut, info, transform);
         StartStageClearDialogue();
     }
 

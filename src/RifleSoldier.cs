@@ -159,7 +159,7 @@ public class RifleSoldier : EnemyObject
             {
                 m_EnemyController.textBalloonTransform = textBalloonTransform;
             }
-            SceneSingleton<StageManager>.Instance.StartEnemyDieDialogue(FinishEnemyDieDialogue, isPointMove: true);
+            SceneSingleton<StageManager>.Instance.StartEnemyDieDialogue(FinishEnemyDieDialogue, finishWithActiveSkipButton: true);
         }
         else
         {

@@ -167,7 +167,7 @@ public class Rocco : EnemyObject
             m_ProjectileRadius = projectileRadius_Damaged;
         }
         // Attack4 targets the player's transform, so the circle follows wherever the player is.
-        randomInsideCircleProjectiles.Init(m_PlayerObject.transform, attack4ProjectileCount, attack4ProjectileRadius);
+        randomInsideCircleProjectiles.Init(m_PlayerObject.transform, attack4ProjectileCount, attack4ProjectileRadius, 0.2f);
         m_FollowMove.Init(m_Speed, OnTargetArrivedEvent);
     }
 
@@ -215,8 +215,8 @@ public class Rocco : EnemyObject
             m_Hp = hp;
             normalHitCollider.enabled = false;
             damagedHitCollider.enabled = true;
-            // In the damaged phase the bar is not reset; it is only refilled to full.
-            SceneSingleton<StageManager>.Instance.SetHpBar(base.gameObject, m_Hp, isResetHp: false);
+            // In the damaged phase the enemy name stays shown and the bar is refilled to full.
+            SceneSingleton<StageManager>.Instance.SetHpBar(base.gameObject, m_Hp, false);
             SceneSingleton<StageManager>.Instance.hpBar.SetFillMax();
             m_Animator = damagedAnimator;
             m_Speed = speed * damagedSpeedRate;
@@ -628,7 +628,7 @@ public class Rocco : EnemyObject
         m_IsInAttack3Rush = false;
         normalAnimaionLoopUtil.enabled = false;
         damagedAnimaionLoopUtil.enabled = false;
-        SceneSingleton<CameraManager>.Instance.ShakeDown();
+        SceneSingleton<CameraManager>.Instance.ShakeDown(0.4f, 0.4f);
     }
 
     /// <summary>

@@ -150,7 +150,7 @@ public class SachikaBoss : EnemyObject
     {
         base.InitAttack();
         // The damage state is read here, so these settings change only when InitAttack runs again.
-        if (m_DamageState == DamageState.Undamaged) {
+        if (m_DamageState == DamageState.Normal) {
             m_Speed = speed;
             curtainProjectilesLeft.Init(curtainSpawnInterval, curtainSpawnCount, curtainFireLeftStartAngle, curtainFireLeftAngleGap, curtainBulletSpeed, 0, curtainSubBulletCount, curtainSubBulletAngle);
             curtainProjectilesRight.Init(curtainSpawnInterval, curtainSpawnCount, curtainFireRightStartAngle, curtainFireRightAngleGap, curtainBulletSpeed, 0, curtainSubBulletCount, curtainSubBulletAngle);
@@ -284,7 +284,7 @@ public class SachikaBoss : EnemyObject
         invincible = true;
         StopAllProjectiles();
 
-        if (m_DamageState == DamageState.Undamaged) {
+        if (m_DamageState == DamageState.Normal) {
             m_Animator.SetTrigger(MetaData.k_Hash_Provoke);
             SoundManager.Instance.PlayEffect(provokeClip);
         } else {
@@ -375,7 +375,7 @@ public class SachikaBoss : EnemyObject
         float maxSpeed;
         int bulletCount;
 
-        if (m_DamageState == DamageState.Undamaged) {
+        if (m_DamageState == DamageState.Normal) {
             minSpeed = rangeBulletMinSpeed;
             maxSpeed = rangeBulletMaxSpeed;
             bulletCount = rangeBulletCount;

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 /// Sends one drag either to vertical scrolling of the content or to a horizontal swipe that
 /// switches tabs, deciding from the first movement.
 /// </summary>
-public class ScrollRectSwitcher : EventTrigger
+public class ScrollRectSwitcher : UnityEngine.EventSystems.EventTrigger
 {
     public HorizontalScroller horizontalScrollbar;
 

@@ -67,7 +67,7 @@ public sealed class ShootingPlayer : Player
 
         // Boss stages clear the engine loop, and the field stays null for the rest of this
         // object's life, so later Revive calls play no loop either.
-        if (SceneSingleton<StageManager>.Instance.stageType == StageType.Boss)
+        if (SceneSingleton<StageManager>.Instance.stageType == StageManager.StageType.Normal)
         {
             vehicleLoopClip = null;
         }

@@ -41,7 +41,7 @@ public class SpikeController : MonoBehaviour
 		if( baseObject.CompareTag("Player") || baseObject.CompareTag("Bomb") )
 		{
 			// 1000 damage is meant to be lethal to the player or a bomb in one touch.
-			baseObject.OnHit( new HitInfo(1000, transform.position, Vector3.down) );
+			baseObject.OnHit( new HitInfo(1000, transform.position, Vector3.down, 0f) );
 		}
 	}
 

@@ -56,7 +56,7 @@ public class StageScrollPanel : MonoBehaviour
 
             // The next chapter unlocks only when it is locked and the current chapter's last stage
             // can be entered; unlocking also queues the chapter after it, still locked.
-            if (nextChapterOpenState == Global.OpenState.Lock)
+            if (nextChapterOpenState == Global.OpenState.Closed)
             {
                 var cleared = ClearedLastStage(currentChapterId);
                 if (cleared)
@@ -132,7 +132,7 @@ public class StageScrollPanel : MonoBehaviour
             var obj = Instantiate(chapterBarPrefab);
             obj.transform.SetParent(stageListTransform, false);
             var chapterBarPanel = obj.GetComponent<ChapterBarPanel>();
-            chapterBarPanel.Init(chapterId, chapterState == Global.OpenState.Lock);
+            chapterBarPanel.Init(chapterId, chapterState == Global.OpenState.Closed);
 
             // Adds up row heights plus spacing for every row above the end stage, giving the
             // scroll offset of that stage.
@@ -141,7 +141,7 @@ public class StageScrollPanel : MonoBehaviour
                 m_LastPlayStagePosition += m_ChapterBarHeight + m_StageListSpacing;
             }
 
-            if (chapterState == Global.OpenState.Lock)
+            if (chapterState == Global.OpenState.Closed)
             {
                 obj = Instantiate(lockedChapterPrefab);
                 obj.transform.SetParent(stageListTransform, false);

@@ -157,7 +157,7 @@ public class SuperOtto : EnemyObject
 		fallingSpanwer.Init (m_Player.transform);
 		fallingSpanwer.SetValues (m_FallingProjectileTargetRadius, fallingProjectileSpeed);
 		// Fire starts at -90 degrees, and the rotation rate is fixed here rather than exposed.
-		spiralProjectiles.Init (attackPositionTransform, projectileSpeed, projectilesInterval, -90, projectileAngleSpeed, degreesPerSecond: 1500f);
+		spiralProjectiles.Init (attackPositionTransform, projectileSpeed, projectilesInterval, -90, projectileAngleSpeed, rotationSpeed: 1500f);
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// began, once a fling has slowed below movementStopVelocity.
 /// </summary>
 [RequireComponent(typeof(ScrollRect))]
-public class UICenterOnChild : EventTrigger
+public class UICenterOnChild : UnityEngine.EventSystems.EventTrigger
 {
     public GridLayoutGroup.Axis type = GridLayoutGroup.Axis.Vertical;
 

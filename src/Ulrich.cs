@@ -125,7 +125,7 @@ public class Ulrich : EnemyObject
         base.InitAttack();
         // 공격 패턴 초기화
 
-        if (m_DamageState == DamageState.Left)
+        if (m_DamageState == DamageState.Normal)
         {
             m_Speed = speed;
             m_StickBombAttackInterval = stickBombAttackInterval;
@@ -370,7 +370,7 @@ public class Ulrich : EnemyObject
     {
         // The boss can't be damaged while taunting. OnFinishProvoke turns this off again.
         invincible = true;
-        if (m_DamageState == DamageState.Left)
+        if (m_DamageState == DamageState.Normal)
         {
             if (IsShowIntro())
             {

@@ -217,7 +217,7 @@ public class Ulrich2 : EnemyObject
         m_IsMovingForLaserAttack = false;
         m_LiveThunderballCount = 0;
 
-        if (m_DamageState == DamageState.Left)
+        if (m_DamageState == DamageState.Normal)
         {
             m_Speed = speed;
             m_AttackPattern = attackPattern;
@@ -377,7 +377,7 @@ public class Ulrich2 : EnemyObject
     {
         invincible = true;
         StopAllProjectiles();
-        if (m_DamageState == DamageState.Left)
+        if (m_DamageState == DamageState.Normal)
         {
             base.StartProvoke();
         }
@@ -613,7 +613,7 @@ public class Ulrich2 : EnemyObject
         if (Global.Instance.IsNormalDifficulty())
         {
             SceneSingleton<StageManager>.Instance.StopJoystick();
-            SceneSingleton<StageManager>.Instance.StartEnemyDieEventScene();
+            SceneSingleton<StageManager>.Instance.StartEnemyDieEventScene(null);
             return false;
         }
         else

@@ -69,11 +69,11 @@ public class Waltz : EnemyObject
     }
 
     /// <summary>
-    /// Hit reactions happen only while asleep; in battle hits do not interrupt its actions.
+    /// Hit reactions happen only while idle.
     /// </summary>
     protected override bool CanChangeHitState()
     {
-        if (m_State == State.Sleep)
+        if (m_State == State.Idle)
             return true;
 
         return false;

@@ -45,7 +45,7 @@ public class WeaponChangePanel : MonoBehaviour {
 	            var weaponId = pair.Key;
 	            var weaponSaveData = pair.Value;
 
-	            if (weaponSaveData.state != WeaponState.NoExist && weaponSaveData.nextUpgradeCount > 0) {
+	            if (weaponSaveData.state != Global.WeaponState.Closed && weaponSaveData.nextUpgradeCount > 0) {
 	                if (GameData.Instance.weapons[weaponId].weaponType == "Primary") {
 	                    AddWeapon(weaponId, primaryWeaponListTransform, iconArrayIndex);
 	                }

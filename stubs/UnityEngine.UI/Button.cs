@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.UI.Button (Unity UI): a control whose onClick listeners run when the event is invoked.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Button : Selectable
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        [SerializeField]
+        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+    }
+}

@@ -1,0 +1,49 @@
+// Stand-in for UnityEngine.RectOffset (Unity engine): the four edge offsets of a layout's padding.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public class RectOffset
+    {
+        [SerializeField]
+        private int m_Left;
+
+        [SerializeField]
+        private int m_Right;
+
+        [SerializeField]
+        private int m_Top;
+
+        [SerializeField]
+        private int m_Bottom;
+
+        public RectOffset()
+        {
+        }
+
+        public int left
+        {
+            get { return m_Left; }
+            set { m_Left = value; }
+        }
+
+        public int right
+        {
+            get { return m_Right; }
+            set { m_Right = value; }
+        }
+
+        public int top
+        {
+            get { return m_Top; }
+            set { m_Top = value; }
+        }
+
+        public int bottom
+        {
+            get { return m_Bottom; }
+            set { m_Bottom = value; }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Font (Unity engine): a blank font asset.
+namespace UnityEngine
+{
+    public sealed class Font : Object
+    {
+        public Font()
+        {
+        }
+    }
+}

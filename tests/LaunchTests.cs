@@ -1,0 +1,55 @@
+// J1: launch — game data from the bundle, the save made and loaded again, the licence check.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LaunchTests : GameTest
+{
+    static string SheetPath(string sheet)
+    {
+        return Path.Combine(Application.streamingAssetsPath, "AssetBundles", "Android", "gamedata.assetbundle", sheet + ".txt");
+    }
+
+    [Fact]
+    public void GameDataHoldsTheSheetsAndTheSaveSurvivesAReload()
+    {
+        LoadGameDataAndSave();
+
+        string[] weaponRows = File.ReadAllLines(SheetPath("Weapons")).Where(l => l.Trim().Length > 0).ToArray();
+        Assert.True(GameData.Instance.weapons.Count > 1);
+        foreach (string weaponId in GameData.Instance.weapons.Keys)
+        {
+            Assert.Contains(weaponRows, row => row.Split('\t').Contains(weaponId));
+        }
+        string licenceRow = File.ReadAllLines(SheetPath("Text")).First(l => l.StartsWith("Popup_AppLicensingError\t"));
+        Assert.Contains(GameData.Instance.text["Popup_AppLicensingError"], licenceRow);
+
+        int gold = Global.Instance.totalGold;
+        Global.Instance.IncreaseTotalGold(250);
+        Global.Instance.SaveResources();
+
+        StandInEngine.Reset();
+        ResetStatic(typeof(Global), "m_Instance");
+        Global.Instance.Init();
+        Global.Instance.LoadOrSaveFirst();
+
+        Assert.Equal(gold + 250, (int)Global.Instance.totalGold);
+    }
+
+    [Fact]
+    public void LicenceCheckIsRefusedAndShowsTheErrorPopup()
+    {
+        LoadGameDataAndSave();
+        bool passed = false;
+
+        NativeManager.Instance.CheckAppLicense(() => passed = true);
+        StepFrames(30);
+
+        Assert.False(passed);
+        Assert.True(Global.Instance.appLicensingState < 0);
+        string message = GameData.Instance.text["Popup_AppLicensingError"];
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == message && t.gameObject.activeInHierarchy);
+    }
+}

@@ -592,7 +592,7 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
-            CollectComponents(result, false);
+            CollectComponents(result);
             return result.ToArray();
         }
 
@@ -656,7 +656,7 @@ namespace UnityEngine
             return FindInParent(type) ?? StandInEngine.MakeMissingContentComponent(this, type);
         }
 
-        private void CollectComponents<T>(List<T> result, bool unused)
+        private void CollectComponents<T>(List<T> result)
         {
             foreach (Component c in m_Components)
             {
@@ -673,7 +673,7 @@ namespace UnityEngine
             {
                 return;
             }
-            CollectComponents(result, false);
+            CollectComponents(result);
             foreach (Transform child in m_Transform.m_Children.ToArray())
             {
                 child.m_GameObject.CollectInChildren(result, includeInactive);

@@ -37,10 +37,10 @@ namespace UnityEngine
             get { return Path.Combine(AppContext.BaseDirectory, "data", "StreamingAssets"); }
         }
 
-        /// <summary>The game's package name, as its own store product ids carry it.</summary>
+        /// <summary>The package name: a plain one, as this stand-in is no store build.</summary>
         public static string bundleIdentifier
         {
-            get { return "com.belsalin.evilfactory"; }
+            get { return "com.example.game"; }
         }
 
         public static string version

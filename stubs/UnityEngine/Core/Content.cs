@@ -162,14 +162,14 @@ namespace UnityEngine
                             field.SetValue(target, Activator.CreateInstance(fieldType));
                         }
                     }
-                    else if (fieldType.IsClass && !IsEngineType(fieldType) && depth < k_MaxCopyDepth)
+                    else if (fieldType.IsClass && depth < k_MaxCopyDepth)
                     {
                         if (current == null && fieldType.GetConstructor(Type.EmptyTypes) != null)
                         {
                             current = Activator.CreateInstance(fieldType);
                             field.SetValue(target, current);
                         }
-                        if (current != null)
+                        if (current != null && !IsEngineType(current.GetType()))
                         {
                             FillFields(current, current.GetType(), host, depth + 1);
                         }

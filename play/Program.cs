@@ -12,16 +12,17 @@ public static class Program
 {
     const int k_FrameBudget = 1200;
 
-    // Scene name -> the root components that the game's code finds in that scene.
+    // Scene name -> the root objects that the game's code finds in that scene, each named by its
+    // components ("A+B": one object carrying A and B).
     static readonly Dictionary<string, string[]> s_SceneRoots = new Dictionary<string, string[]>
     {
         { "Logo", new[] { "LogoLoadManager", "LogoManager", "LogoController", "GameDataParser" } },
         { "Title", new[] { "TitleLoadManager", "TitleManager" } },
         { "CutScene", new[] { "CutSceneLoadManager", "CutSceneManager" } },
-        { "MainMenu", new[] { "MainMenuLoadManager", "MainMenuManager", "MainMenuPopupManager" } },
+        { "MainMenu", new[] { "MainMenuLoadManager+AtlasContainer", "MainMenuManager", "MainMenuPopupManager" } },
         { "GamePlay", new[] { "StageLoadManager", "StageManager" } },
-        { "GameResult", new[] { "GameResultLoadManager", "GameResultManager", "GameResultPopupManager" } },
-        { "BonusStage", new[] { "BonusStageLoadManager", "BonusStageManager" } },
+        { "GameResult", new[] { "GameResultLoadManager+AtlasContainer", "GameResultManager", "GameResultPopupManager" } },
+        { "BonusStage", new[] { "BonusStageLoadManager+AtlasContainer", "BonusStageManager" } },
         { "StaffRoll", new[] { "StaffRollLoadManager", "StaffRollManager", "StaffRollController" } },
     };
 
@@ -64,9 +65,10 @@ public static class Program
         s_Pending.Clear();
         if (s_SceneRoots.TryGetValue(sceneName, out var roots))
         {
-            foreach (string typeName in roots)
+            foreach (string root in roots)
             {
-                StandInEngine.CreateSceneObject(typeName, GameType(typeName));
+                string[] components = root.Split('+');
+                StandInEngine.CreateSceneObject(components[0], components.Select(GameType).ToArray());
             }
         }
         if (s_SceneEvents.TryGetValue(sceneName, out var events))

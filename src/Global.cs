@@ -1671,7 +1671,6 @@ public class Global {
         WeaponSaveData weaponSaveData = new WeaponSaveData();
         weaponSaveData.state = WeaponState.Open;
         weaponSaveData.nextUpgradeCount = 1;
-        m_Weapons.Add(weaponId, weaponSaveData);
 
         if (!isBasicItem) {
             // New Mark
@@ -1682,6 +1681,7 @@ public class Global {
                 NewMarkManager.Instance.AddNew(NewMarkManager.NewIconMarkType.SecondaryWeapon, weaponId);
             }
         }
+        m_Weapons.Add(weaponId, weaponSaveData);
 
         UpdateWeaponUpgradeMark(weaponId);
 

@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         StandInEngine.Reset();
+        StandInEngine.SceneLoader = null;
         StandInEngine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         ResetStatic(typeof(Global), "m_Instance");
     }

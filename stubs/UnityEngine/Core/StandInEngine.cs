@@ -48,6 +48,7 @@ namespace UnityEngine
         private static AsyncOperation s_PendingSceneOperation;
         private static string s_ActiveScene = string.Empty;
         private static string s_PersistentDataPath;
+        private static List<GameObject> s_SceneRootsToWake;
 
         // ---- public, stand-in-only entry ----
 
@@ -195,7 +196,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Creates a scene-content root object carrying the components: serialized references get
-        /// placeholders, then Awake and OnEnable run as when a scene loads.
+        /// placeholders, then Awake and OnEnable run as when a scene loads. Roots created while a
+        /// scene loads (from SceneLoader) wake together once all of them exist, as in Unity.
         /// </summary>
         public static GameObject CreateSceneObject(string name, params Type[] components)
         {
@@ -203,6 +205,11 @@ namespace UnityEngine
             foreach (Type type in components)
             {
                 AddComponent(go, type, true);
+            }
+            if (s_SceneRootsToWake != null)
+            {
+                s_SceneRootsToWake.Add(go);
+                return go;
             }
             go.m_Held = false;
             ActivateTree(go);
@@ -979,7 +986,24 @@ namespace UnityEngine
             Action<string> loader = SceneLoader;
             if (loader != null)
             {
-                loader(sceneName);
+                s_SceneRootsToWake = new List<GameObject>();
+                try
+                {
+                    loader(sceneName);
+                }
+                finally
+                {
+                    List<GameObject> roots = s_SceneRootsToWake;
+                    s_SceneRootsToWake = null;
+                    foreach (GameObject root in roots)
+                    {
+                        root.m_Held = false;
+                    }
+                    foreach (GameObject root in roots)
+                    {
+                        ActivateTree(root);
+                    }
+                }
             }
             if (operation != null)
             {

@@ -20,7 +20,7 @@ public static class Program
         { "Title", new[] { "TitleLoadManager", "TitleManager" } },
         { "CutScene", new[] { "CutSceneLoadManager", "CutSceneManager" } },
         { "MainMenu", new[] { "MainMenuLoadManager+AtlasContainer", "MainMenuManager", "MainMenuPopupManager" } },
-        { "GamePlay", new[] { "StageLoadManager", "StageManager" } },
+        { "GamePlay", new[] { "StageLoadManager", "StageManager", "StagePopupManager", "WeaponManager", "ItemManager", "TimeScaleManager", "ExplosionManager", "ComboTextPanel", "CriticalTextPanel", "SocialManager", "TutorialManager" } },
         { "GameResult", new[] { "GameResultLoadManager+AtlasContainer", "GameResultManager", "GameResultPopupManager" } },
         { "BonusStage", new[] { "BonusStageLoadManager+AtlasContainer", "BonusStageManager" } },
         { "StaffRoll", new[] { "StaffRollLoadManager", "StaffRollManager", "StaffRollController" } },

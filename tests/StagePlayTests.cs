@@ -263,7 +263,7 @@ public class StagePlayTests : StageSceneTest
     }
 
     [Fact]
-    public void PauseStopsTimeAndAFirstDeathIsRevivedFree()
+    public void PauseStopsTimeAndRevivesAreFreeThenPaidThenRefused()
     {
         LoadGameDataAndSave();
         StageManager stage = LoadStage<BasicEnemey2Work>("RifleSoldiers");
@@ -275,6 +275,7 @@ public class StagePlayTests : StageSceneTest
         Assert.Equal(pausedAt, Time.time);
         Assert.True(stage.pausePopupPanelObject.activeSelf);
         stage.OnResumeButtonClick();
+        Assert.False(stage.pausePopupPanelObject.activeSelf);
         StepFrames(20);
         Assert.True(Time.time > pausedAt);
 
@@ -284,11 +285,16 @@ public class StagePlayTests : StageSceneTest
         float startY = player.transform.position.y;
         PushStickUp(stage, 150);
         Assert.True(player.transform.position.y > startY + 1f);
-        Assert.True(player.OnHit(new HitInfo(player.hp + 1)));
-        PlayUntil(stage, () => stage.gameFailPopup.gameObject.activeSelf);
-        Assert.Equal(StageManager.GameState.GameResult, stage.gameState);
+        void Die()
+        {
+            // The revive's blink of immortality ends first.
+            StepUntil(() => !player.invincible, 400);
+            Assert.True(player.OnHit(new HitInfo(player.hp + 1)));
+            PlayUntil(stage, () => stage.gameFailPopup.gameObject.activeSelf);
+            Assert.Equal(StageManager.GameState.GameResult, stage.gameState);
+        }
+        Die();
         Assert.Equal("0", stage.gameFailPopup.reviveCostPanelText.text);
-
         int coins = Global.Instance.platinumCoin;
         stage.OnRevive();
         Assert.Equal(StageManager.GameState.Playing, stage.gameState);
@@ -296,6 +302,33 @@ public class StagePlayTests : StageSceneTest
         Assert.Equal(coins, (int)Global.Instance.platinumCoin);
         Assert.Equal(1, StageScoreManager.Instance.GetReviveCount());
         Assert.Equal(MissionManager.MissionClearType.NoClear, MissionManager.Instance.IsCompleteMission(GameData.Instance.missions["M_RS_2"], "M_RS_2", "RifleSoldiers"));
+
+        // Later revives cost the coins the popup shows, each dearer; without enough coins the
+        // revive opens the cash shop and the player stays dead.
+        Die();
+        int price = int.Parse(stage.gameFailPopup.reviveCostPanelText.text);
+        Assert.True(price > 0 && price <= coins);
+        stage.OnRevive();
+        Assert.Equal(coins - price, (int)Global.Instance.platinumCoin);
+        Die();
+        Assert.True(int.Parse(stage.gameFailPopup.reviveCostPanelText.text) > Math.Max(price, (int)Global.Instance.platinumCoin));
+        // The launch's platform step after the licence starts the store, whose products the cash
+        // shop lists; their icons, the shop's button prefabs and its place under the popup
+        // controller, hidden, are the GlobalUi prefab's content (not written).
+        GlobalUi.Instance.cashProductIconArray = Enumerable.Range(0, 8).Select(i => new Sprite()).ToArray();
+        GlobalUi.Instance.unityInAppPurchasing.Init();
+        CashShopPopupPanel shop = GlobalUi.Instance.globalPopup.cashShopPopupPanel;
+        shop.ultimatePackButtonPrefab = shop.purchaseCoinButtonPrefab = Resources.Load<GameObject>("Shop/PurchaseCoinPanel");
+        shop.rookiePackButtonPrefab = Resources.Load<GameObject>("Shop/RookiePackPanel");
+        shop.cobraPackButtonPrefab = Resources.Load<GameObject>("Shop/CobraPackPanel");
+        shop.unlimitedFuelButtonPrefab = Resources.Load<GameObject>("Shop/UnlimitedFuelPanel");
+        shop.transform.SetParent(GlobalUi.Instance.globalPopup.lowerPopupController.transform, false);
+        shop.gameObject.SetActive(false);
+        stage.OnRevive();
+        StepFrames(5);
+        Assert.Equal(StageManager.GameState.GameResult, stage.gameState);
+        Assert.Equal(2, StageScoreManager.Instance.GetReviveCount());
+        Assert.True(shop.gameObject.activeInHierarchy);
     }
 
     [Fact]

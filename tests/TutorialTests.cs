@@ -10,13 +10,16 @@ public class TutorialTests : StageSceneTest
     public void TutorialLeadsFromHandSelectToTheFirstBombAndRetriesAtItsCheckpoint()
     {
         LoadGameDataAndSave();
-        // The popup panels' prefabs are saved hidden (the popup controller shows them); the movie's
-        // small player measures its speed from a marker set beside it.
+        // The popup panels' prefabs, the map's bomb marker and the movie's bomb are saved hidden;
+        // the movie's small player measures its speed from a marker set beside it.
         foreach (string panel in new[] { "TutorialHandSelectPopup", "TutorialMoviePanel" })
         {
             Resources.Load<GameObject>("Tutorials/" + panel).SetActive(false);
         }
-        Resources.Load<GameObject>("Tutorials/TutorialMoviePanel").GetComponent<TutorialMoviePanel>().tutorialMovie.tutorialPlayer.speedDistanceTransform.localPosition = new Vector3(50f, 0f, 0f);
+        Resources.Load<GameObject>("Waltz").GetComponent<Waltz>().plantBombIndicator.SetActive(false);
+        TutorialPlayer moviePlayerPrefab = Resources.Load<GameObject>("Tutorials/TutorialMoviePanel").GetComponent<TutorialMoviePanel>().tutorialMovie.tutorialPlayer;
+        moviePlayerPrefab.speedDistanceTransform.localPosition = new Vector3(50f, 0f, 0f);
+        moviePlayerPrefab.dynamiteObject.SetActive(false);
         StageManager stage = LoadStage<Waltz>("Waltz");
         Assert.True(Global.Instance.isTutorial);
         TutorialHandSelectPopup handSelect = StagePopupManager.Instance.tutorialHansSelectPanel;

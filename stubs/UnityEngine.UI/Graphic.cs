@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Graphic (Unity UI): a drawable UI element's state (color, material); no rendering.
+// Stand-in for UnityEngine.UI.Graphic (Unity UI): a drawable UI element's state (color); no rendering.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -9,28 +9,10 @@ namespace UnityEngine.UI
         [SerializeField]
         private Color m_Color = Color.white;
 
-        [SerializeField]
-        private Material m_Material;
-
-        [SerializeField]
-        private bool m_RaycastTarget = true;
-
         public virtual Color color
         {
             get { return m_Color; }
             set { m_Color = value; }
-        }
-
-        public virtual Material material
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
         }
 
         // UI objects carry a RectTransform; on a plain Transform this is null.

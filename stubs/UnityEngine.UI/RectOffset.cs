@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RectOffset (Unity engine): the four edge offsets of a layout's padding.
+// Stand-in for UnityEngine.RectOffset (Unity engine): the top and bottom offsets of a layout's padding.
 using System;
 
 namespace UnityEngine
@@ -7,12 +7,6 @@ namespace UnityEngine
     public class RectOffset
     {
         [SerializeField]
-        private int m_Left;
-
-        [SerializeField]
-        private int m_Right;
-
-        [SerializeField]
         private int m_Top;
 
         [SerializeField]
@@ -20,18 +14,6 @@ namespace UnityEngine
 
         public RectOffset()
         {
-        }
-
-        public int left
-        {
-            get { return m_Left; }
-            set { m_Left = value; }
-        }
-
-        public int right
-        {
-            get { return m_Right; }
-            set { m_Right = value; }
         }
 
         public int top

@@ -39,11 +39,6 @@ namespace UnityEngine
             m_Name = value ?? string.Empty;
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
-        }
-
         /// <summary>A copy of an asset (not a scene object): same field values, new identity.</summary>
         internal Object CloneAsset()
         {
@@ -119,21 +114,6 @@ namespace UnityEngine
             return StandInEngine.Clone(original, parent, StandInEngine.Placement.KeepLocal, default(Vector3), default(Quaternion));
         }
 
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return StandInEngine.Clone(original, parent, instantiateInWorldSpace ? StandInEngine.Placement.KeepWorld : StandInEngine.Placement.KeepLocal, default(Vector3), default(Quaternion));
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return StandInEngine.Clone(original, null, StandInEngine.Placement.Given, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return StandInEngine.Clone(original, parent, StandInEngine.Placement.Given, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
@@ -144,38 +124,13 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, parent);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, instantiateInWorldSpace);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
         /// <summary>Destroys the object after the current frame's scripts have run.</summary>
         public static void Destroy(Object obj)
         {
             StandInEngine.QueueDestroy(obj, 0f);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            StandInEngine.QueueDestroy(obj, t);
-        }
-
         public static void DestroyImmediate(Object obj)
-        {
-            StandInEngine.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
             StandInEngine.DestroyNow(obj);
         }
@@ -264,34 +219,9 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return m_GameObject.GetComponents(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return m_GameObject.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return m_GameObject.GetComponentInChildren(type, false);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -307,11 +237,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return m_GameObject.GetComponentInParent<T>();
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return m_GameObject.GetComponentInParent(type);
         }
 
         public void SendMessage(string methodName)
@@ -417,16 +342,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Scheduler.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Scheduler.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Scheduler.IsInvoking(this, methodName);
         }
 
         public static void print(object message)
@@ -596,19 +511,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> result = new List<Component>();
-            foreach (Component c in m_Components)
-            {
-                if (type.IsInstanceOfType(c) && !c.m_Destroyed)
-                {
-                    result.Add(c);
-                }
-            }
-            return result.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -622,11 +524,6 @@ namespace UnityEngine
                 found = StandInEngine.MakeMissingContentComponent(this, typeof(T));
             }
             return found == null ? default(T) : (T)(object)found;
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            return FindInChildren(type, includeInactive) ?? StandInEngine.MakeMissingContentComponent(this, type);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -649,11 +546,6 @@ namespace UnityEngine
                 found = StandInEngine.MakeMissingContentComponent(this, typeof(T));
             }
             return found == null ? default(T) : (T)(object)found;
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return FindInParent(type) ?? StandInEngine.MakeMissingContentComponent(this, type);
         }
 
         private void CollectComponents<T>(List<T> result)

@@ -20,11 +20,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         /// <summary>From StandInEngine.PersistentDataPath (GAME_PERSISTENT_DATA_PATH, else ./persistent); created on use.</summary>
         public static string persistentDataPath
         {
@@ -42,15 +37,6 @@ namespace UnityEngine
         {
             get { return "com.example.game"; }
         }
-
-        public static string version
-        {
-            get { return "1.0"; }
-        }
-
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         /// <summary>The machine's culture as the device language.</summary>
         public static SystemLanguage systemLanguage
@@ -89,16 +75,6 @@ namespace UnityEngine
         public static void Quit()
         {
             StandInEngine.RequestQuit();
-        }
-
-        public static string loadedLevelName
-        {
-            get { return StandInEngine.ActiveSceneName; }
-        }
-
-        public static void LoadLevel(string name)
-        {
-            SceneManagement.SceneManager.LoadScene(name);
         }
     }
 

@@ -167,15 +167,6 @@ namespace UnityEngine
             return Directory.Exists(CachePath(url, hash));
         }
 
-        public static bool CleanCache()
-        {
-            if (Directory.Exists(Root))
-            {
-                Directory.Delete(Root, true);
-            }
-            return true;
-        }
-
         internal static string CachePath(string url, Hash128 hash)
         {
             string urlKey = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(url))).ToLowerInvariant();

@@ -65,36 +65,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_Predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_Predicate(); }
-        }
-    }
-
     /// <summary>A running coroutine: its stack of nested enumerators and what it waits for.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -110,29 +80,6 @@ namespace UnityEngine
 
         internal Coroutine()
         {
-        }
-    }
-
-    /// <summary>A background operation a coroutine can wait for (scene loads).</summary>
-    public class AsyncOperation : YieldInstruction
-    {
-        private bool m_Done;
-
-        public bool isDone
-        {
-            get { return m_Done; }
-        }
-
-        public float progress
-        {
-            get { return m_Done ? 1f : 0.9f; }
-        }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        internal void Complete()
-        {
-            m_Done = true;
         }
     }
 
@@ -298,10 +245,6 @@ namespace UnityEngine
                     return false;
                 }
             }
-            if (wait is AsyncOperation)
-            {
-                return ((AsyncOperation)wait).isDone;
-            }
             if (wait is WaitForSeconds)
             {
                 return Time.s_Time >= co.m_ResumeTime - 1e-6;
@@ -394,18 +337,6 @@ namespace UnityEngine
                     entry.done = true;
                 }
             }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            foreach (InvokeEntry entry in s_Invokes)
-            {
-                if (!entry.done && ReferenceEquals(entry.owner, owner) && (methodName == null || entry.methodName == methodName))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         /// <summary>Calls every invoke that is due by scaled time (also on inactive objects, as in Unity).</summary>

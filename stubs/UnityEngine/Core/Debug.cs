@@ -16,24 +16,9 @@ namespace UnityEngine
             StandInEngine.WriteLog("Log", Text(message));
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             StandInEngine.WriteLog("Warning", Text(message));
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
         }
 
         public static void LogError(object message)
@@ -41,19 +26,9 @@ namespace UnityEngine
             StandInEngine.WriteLog("Error", Text(message));
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
         public static void LogException(Exception exception)
         {
             StandInEngine.WriteLog("Exception", exception.GetType().FullName + ": " + exception.Message + Environment.NewLine + exception.StackTrace);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
     }
 }

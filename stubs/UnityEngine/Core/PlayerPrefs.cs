@@ -111,14 +111,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-            {
-                s_Dirty = true;
-            }
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();

@@ -112,11 +112,6 @@ namespace UnityEngine
             get { return m_Text; }
         }
 
-        public byte[] bytes
-        {
-            get { return m_Bytes; }
-        }
-
         internal static TextAsset FromFile(string name, string file)
         {
             TextAsset asset = new TextAsset();
@@ -134,14 +129,5 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
-        }
     }
 }

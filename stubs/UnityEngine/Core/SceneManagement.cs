@@ -3,12 +3,6 @@
 // start of the next frame (after the current frame's code has returned), as Unity does.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode
-    {
-        Single = 0,
-        Additive = 1
-    }
-
     public struct Scene
     {
         private readonly string m_Name;
@@ -22,40 +16,13 @@ namespace UnityEngine.SceneManagement
         {
             get { return m_Name ?? string.Empty; }
         }
-
-        public bool isLoaded
-        {
-            get { return !string.IsNullOrEmpty(m_Name); }
-        }
-
-        public bool IsValid()
-        {
-            return !string.IsNullOrEmpty(m_Name);
-        }
     }
 
     public static class SceneManager
     {
         public static void LoadScene(string sceneName)
         {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            StandInEngine.RequestSceneLoad(sceneName, mode == LoadSceneMode.Additive, null);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            AsyncOperation operation = new AsyncOperation();
-            StandInEngine.RequestSceneLoad(sceneName, mode == LoadSceneMode.Additive, operation);
-            return operation;
+            StandInEngine.RequestSceneLoad(sceneName);
         }
 
         public static Scene GetActiveScene()

@@ -44,8 +44,6 @@ namespace UnityEngine
         private static bool s_QuitRequested;
         private static bool s_QuitDelivered;
         private static string s_PendingScene;
-        private static bool s_PendingAdditive;
-        private static AsyncOperation s_PendingSceneOperation;
         private static string s_ActiveScene = string.Empty;
         private static string s_PersistentDataPath;
         private static List<GameObject> s_SceneRootsToWake;
@@ -182,18 +180,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Steps frames until Application.Quit was called or maxFrames ran; returns the frames run.</summary>
-        public static int Run(int maxFrames)
-        {
-            int frames = 0;
-            while (frames < maxFrames && !s_QuitRequested)
-            {
-                Step();
-                frames++;
-            }
-            return frames;
-        }
-
         /// <summary>
         /// Creates a scene-content root object carrying the components: serialized references get
         /// placeholders, then Awake and OnEnable run as when a scene loads. Roots created while a
@@ -242,7 +228,6 @@ namespace UnityEngine
             s_QuitRequested = false;
             s_QuitDelivered = false;
             s_PendingScene = null;
-            s_PendingSceneOperation = null;
             s_ActiveScene = string.Empty;
             s_Log.Clear();
         }
@@ -950,11 +935,9 @@ namespace UnityEngine
 
         // ---- scenes ----
 
-        internal static void RequestSceneLoad(string sceneName, bool additive, AsyncOperation operation)
+        internal static void RequestSceneLoad(string sceneName)
         {
             s_PendingScene = sceneName;
-            s_PendingAdditive = additive;
-            s_PendingSceneOperation = operation;
         }
 
         private static void LoadPendingScene()
@@ -963,26 +946,17 @@ namespace UnityEngine
             {
                 return;
             }
-            if (s_PendingSceneOperation != null && !s_PendingSceneOperation.allowSceneActivation)
-            {
-                return;
-            }
             string sceneName = s_PendingScene;
-            AsyncOperation operation = s_PendingSceneOperation;
             s_PendingScene = null;
-            s_PendingSceneOperation = null;
-            if (!s_PendingAdditive)
+            foreach (GameObject go in s_Objects.ToArray())
             {
-                foreach (GameObject go in s_Objects.ToArray())
+                if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_IsAsset && !go.m_DontDestroyOnLoad)
                 {
-                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_IsAsset && !go.m_DontDestroyOnLoad)
-                    {
-                        DestroyGameObject(go);
-                    }
+                    DestroyGameObject(go);
                 }
-                s_ActiveScene = sceneName;
-                Time.s_LevelLoadTime = Time.s_Time;
             }
+            s_ActiveScene = sceneName;
+            Time.s_LevelLoadTime = Time.s_Time;
             Action<string> loader = SceneLoader;
             if (loader != null)
             {
@@ -1004,10 +978,6 @@ namespace UnityEngine
                         ActivateTree(root);
                     }
                 }
-            }
-            if (operation != null)
-            {
-                operation.Complete();
             }
         }
     }

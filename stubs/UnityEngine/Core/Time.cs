@@ -29,11 +29,6 @@ namespace UnityEngine
             get { return s_InFixed ? s_FixedDeltaTime : s_DeltaTime; }
         }
 
-        public static float unscaledTime
-        {
-            get { return (float)s_UnscaledTime; }
-        }
-
         public static float unscaledDeltaTime
         {
             get { return s_UnscaledDeltaTime; }
@@ -49,12 +44,6 @@ namespace UnityEngine
         {
             get { return s_TimeScale; }
             set { s_TimeScale = value < 0f ? 0f : value; }
-        }
-
-        /// <summary>The stand-in's unscaled clock (simulated, not the wall clock).</summary>
-        public static float realtimeSinceStartup
-        {
-            get { return (float)s_UnscaledTime; }
         }
 
         public static int frameCount

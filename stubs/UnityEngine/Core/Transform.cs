@@ -49,12 +49,6 @@ namespace UnityEngine
             set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return m_LocalRotation.eulerAngles; }
@@ -73,21 +67,6 @@ namespace UnityEngine
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         /// <summary>Local point to world point: this transform's scale, rotation and position, then the parent's.</summary>
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -100,11 +79,6 @@ namespace UnityEngine
             Vector3 inParent = m_Parent == null ? point : m_Parent.InverseTransformPoint(point);
             Vector3 v = Quaternion.Inverse(m_LocalRotation) * (inParent - GetLocalPosition());
             return new Vector3(SafeDivide(v.x, m_LocalScale.x), SafeDivide(v.y, m_LocalScale.y), SafeDivide(v.z, m_LocalScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
         }
 
         private static float SafeDivide(float value, float divisor)

@@ -79,19 +79,9 @@ namespace UnityEngine
             return WebUtility.UrlEncode(s);
         }
 
-        public string url
-        {
-            get { return m_Url; }
-        }
-
         public bool isDone
         {
             get { return m_Done; }
-        }
-
-        public float progress
-        {
-            get { return m_Done ? 1f : 0f; }
         }
 
         public string error

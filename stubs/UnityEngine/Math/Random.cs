@@ -9,11 +9,6 @@ namespace UnityEngine
         private const long k_Steps = 1L << 24;
         private static System.Random s_Source = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            s_Source = new System.Random(seed);
-        }
-
         // In [0, 1], both ends included.
         public static float value
         {

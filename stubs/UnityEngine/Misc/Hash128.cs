@@ -40,9 +40,6 @@ namespace UnityEngine
             return new Hash128(parts[0], parts[1], parts[2], parts[3]);
         }
 
-        public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-        public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
-
         public bool Equals(Hash128 other)
         {
             return m_U0 == other.m_U0 && m_U1 == other.m_U1 && m_U2 == other.m_U2 && m_U3 == other.m_U3;

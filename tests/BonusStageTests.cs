@@ -2,17 +2,11 @@
 // result and gold reward, then leave for the main menu; each mini-game's own rules.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class BonusStageTests : GameTest
 {
-    static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-    }
-
     /// <summary>
     /// The BonusStage scene's roots as the scene holds them: the load manager carries its
     /// AtlasContainer, its open animation its AnimationLoopUtil.
@@ -38,11 +32,11 @@ public class BonusStageTests : GameTest
     {
         BonusStageLoadManager loader = Object.FindObjectOfType<BonusStageLoadManager>();
         loader.SendMessage("OnDownloadBonusStage");
-        StepUntil(() => Field<GameObject>(loader, "m_BonusStageObject") != null);
-        Field<GameObject>(loader, "m_BonusStageControllerObject").AddComponent<BonusStageController>();
-        wireStage(Field<GameObject>(loader, "m_BonusStageObject"));
+        StepUntil(() => GetPrivate<GameObject>(loader, "m_BonusStageObject") != null);
+        GetPrivate<GameObject>(loader, "m_BonusStageControllerObject").AddComponent<BonusStageController>();
+        wireStage(GetPrivate<GameObject>(loader, "m_BonusStageObject"));
         string cartridge = "Cartridge_" + loader.bonusStageId;
-        Field<Dictionary<string, Dictionary<string, Sprite>>>(loader.GetComponent<AtlasContainer>(), "m_Atlases")["Ui/BonusStageThumbnail"][cartridge] = new Sprite { name = cartridge };
+        GetPrivate<Dictionary<string, Dictionary<string, Sprite>>>(loader.GetComponent<AtlasContainer>(), "m_Atlases")["Ui/BonusStageThumbnail"][cartridge] = new Sprite { name = cartridge };
 
         loader.openAnimation.OnCompleteOpenAnimation();
         return SceneSingleton<BonusStageManager>.Instance.bonusStageParent.GetComponentInChildren<BonusStage>();
@@ -258,7 +252,7 @@ public class BonusStageTests : GameTest
         // runs the loading sequence up to the licence check); the thumbnails atlas is art.
         GameObject menuLoad = StandInEngine.CreateSceneObject("MainMenuLoadManager", typeof(MainMenuLoadManager), typeof(AtlasContainer));
         menuLoad.GetComponent<MainMenuLoadManager>().enabled = false;
-        Field<Dictionary<string, Dictionary<string, Sprite>>>(menuLoad.GetComponent<AtlasContainer>(), "m_Atlases")["Ui/BonusStageThumbnail"] =
+        GetPrivate<Dictionary<string, Dictionary<string, Sprite>>>(menuLoad.GetComponent<AtlasContainer>(), "m_Atlases")["Ui/BonusStageThumbnail"] =
             GameData.Instance.bonusStages.Keys.SelectMany(id => new[] { "Thumbnail_" + id, "Cartridge_" + id }).ToDictionary(n => n, n => new Sprite { name = n });
         MainMenuPopupManager popups = StandInEngine.CreateSceneObject("MainMenuPopupManager", typeof(MainMenuPopupManager)).GetComponent<MainMenuPopupManager>();
         popups.Init();
@@ -273,8 +267,8 @@ public class BonusStageTests : GameTest
         // WitchIdolInfinity is listed only once Sachika_V2 has been cleared; only owned stages are unlocked.
         ArcadeInfo[] entries = panel.arcadeInfoListTransform.GetComponentsInChildren<ArcadeInfo>();
         Assert.Equal(GameData.Instance.bonusStages.Count - 1, entries.Length);
-        Assert.All(entries, e => Assert.Equal(!Global.Instance.ContainBonusStage(Field<string>(e, "m_BonusStageId")), e.disableBg.activeSelf));
-        ArcadeInfo entry = entries.Single(e => Field<string>(e, "m_BonusStageId") == stageId);
+        Assert.All(entries, e => Assert.Equal(!Global.Instance.ContainBonusStage(GetPrivate<string>(e, "m_BonusStageId")), e.disableBg.activeSelf));
+        ArcadeInfo entry = entries.Single(e => GetPrivate<string>(e, "m_BonusStageId") == stageId);
         Assert.Equal("0", entry.myCartridgeCountText.text);
 
         // The enter popup: the ranking needs a signed-in game service (not signed in here).

@@ -6,11 +6,6 @@ using Xunit;
 
 public class GameModeTests : GameTest
 {
-    static string Text(string id)
-    {
-        return GameData.Instance.text[id];
-    }
-
     static bool Weekend
     {
         get { return DateTime.Now.DayOfWeek == DayOfWeek.Saturday || DateTime.Now.DayOfWeek == DayOfWeek.Sunday; }

@@ -1,7 +1,6 @@
 // J16: game result — gold, exp and level-ups, drops, the mission helmet, then retry or back to the menu.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -29,11 +28,11 @@ public class GameResultTests : GameTest
             updater.targetSpriteRenderer.sprite = new Sprite { name = "Idle" };
         }
         loadContent = Object.Instantiate(loadPrefab).GetComponent<GameResultLoadManager>();
-        var atlasTable = Art<Dictionary<string, Dictionary<string, Sprite>>>(loadContent.GetComponent<AtlasContainer>(), "m_Atlases");
+        var atlasTable = GetPrivate<Dictionary<string, Dictionary<string, Sprite>>>(loadContent.GetComponent<AtlasContainer>(), "m_Atlases");
         atlasTable["Ui/HelmetIcons"] = helmetIcons.ToDictionary(id => id, id => new Sprite { name = id });
         atlasTable["Items/ItemIcons"] = new Dictionary<string, Sprite> { { "Schematic", new Sprite { name = "Schematic" } } };
-        Art<Dictionary<string, Sprite>>(loadContent.playerHelmetLateUpdater, "m_Sprites")["Idle"] = new Sprite { name = "Idle" };
-        Art<Dictionary<string, Sprite>>(loadContent.playerBodyLateUpdater, "m_Sprites")["Idle"] = new Sprite { name = "Idle" };
+        GetPrivate<Dictionary<string, Sprite>>(loadContent.playerHelmetLateUpdater, "m_Sprites")["Idle"] = new Sprite { name = "Idle" };
+        GetPrivate<Dictionary<string, Sprite>>(loadContent.playerBodyLateUpdater, "m_Sprites")["Idle"] = new Sprite { name = "Idle" };
 
         GameObject managerPrefab = Resources.Load<GameObject>("Scenes/GameResultManager");
         GameResultManager managerContent = managerPrefab.GetComponent<GameResultManager>();
@@ -55,12 +54,6 @@ public class GameResultTests : GameTest
             popup.gameObject.SetActive(false);
         }
         return manager;
-    }
-
-    /// <summary>A sprite table that the art's atlases would fill (Resources.LoadAll finds no art here).</summary>
-    static T Art<T>(object owner, string field)
-    {
-        return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
     }
 
     /// <summary>Presses the popup's confirm button, then fires its close clip's end event (OnDeactive).</summary>

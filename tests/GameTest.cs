@@ -1,6 +1,7 @@
 // The tests' common start: a fresh engine and save folder for each test, and the launch steps that
 // every job begins behind (game data, then the save).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -31,6 +32,49 @@ public abstract class GameTest : IDisposable
     protected static void ResetStatic(Type type, string field)
     {
         type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
+    }
+
+    /// <summary>A line of the Text sheet in the current language.</summary>
+    protected static string Text(string id)
+    {
+        return GameData.Instance.text[id];
+    }
+
+    /// <summary>Reads a private field of the game's object (what its scene or its own flow would have set).</summary>
+    protected static T GetPrivate<T>(object owner, string field)
+    {
+        return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    /// <summary>Sets a private field of the game's object (what its scene or its own flow would have set).</summary>
+    protected static void SetPrivate(object owner, string field, object value)
+    {
+        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
+    }
+
+    /// <summary>Every name is one key: a sprite table in which every sprite exists (blank).</summary>
+    sealed class AnyName : IEqualityComparer<string>
+    {
+        public bool Equals(string x, string y) { return true; }
+        public int GetHashCode(string s) { return 0; }
+    }
+
+    /// <summary>A sprite table that gives a blank sprite for any name (the art isn't written).</summary>
+    internal static Dictionary<string, Sprite> BlankSprites()
+    {
+        return new Dictionary<string, Sprite>(new AnyName()) { { string.Empty, new Sprite() } };
+    }
+
+    /// <summary>The atlases the container loaded, each given a blank sprite for any name.</summary>
+    internal static Dictionary<string, Dictionary<string, Sprite>> FillBlankAtlases(AtlasContainer container, params string[] atlases)
+    {
+        var loaded = (Dictionary<string, Dictionary<string, Sprite>>)typeof(AtlasContainer)
+            .GetField("m_Atlases", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container);
+        foreach (string atlas in atlases)
+        {
+            loaded[atlas] = BlankSprites();
+        }
+        return loaded;
     }
 
     /// <summary>Steps frames until the condition holds; fails after the budget.</summary>

@@ -14,13 +14,6 @@ internal static class TbMainMenuScene
 {
     const BindingFlags k_Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
-    /// <summary>Every name is one key: an atlas whose sprites all exist (blank).</summary>
-    sealed class AnyName : IEqualityComparer<string>
-    {
-        public bool Equals(string x, string y) { return true; }
-        public int GetHashCode(string s) { return 0; }
-    }
-
     /// <summary>A component of the game that the scene puts beside another on the same object.</summary>
     public static T Give<T>(Component beside) where T : Component
     {
@@ -71,12 +64,8 @@ internal static class TbMainMenuScene
         Assert.True(Global.Instance.appLicensingState < 0);
 
         // The atlas art isn't written: each atlas the menu loads holds every sprite, blank.
-        AtlasContainer atlases = SceneSingleton<MainMenuLoadManager>.Instance.GetComponent<AtlasContainer>();
-        var loaded = (Dictionary<string, Dictionary<string, Sprite>>)typeof(AtlasContainer).GetField("m_Atlases", k_Private).GetValue(atlases);
-        foreach (string atlas in new[] { "Ui/HelmetIcons", "Ui/WeaponIcons", "Ui/StageTitleBars", "Ui/BonusStageThumbnail", "Ui/CutsceneThumbnail", "Items/ItemIcons" })
-        {
-            loaded[atlas] = new Dictionary<string, Sprite>(new AnyName()) { { atlas, new Sprite() } };
-        }
+        GameTest.FillBlankAtlases(SceneSingleton<MainMenuLoadManager>.Instance.GetComponent<AtlasContainer>(),
+            "Ui/HelmetIcons", "Ui/WeaponIcons", "Ui/StageTitleBars", "Ui/BonusStageThumbnail", "Ui/CutsceneThumbnail", "Items/ItemIcons");
 
         // What the licence check's success would call: the menu's own load step.
         typeof(MainMenuLoadManager).GetMethod("OnLoadAll", k_Private).Invoke(SceneSingleton<MainMenuLoadManager>.Instance, null);
@@ -84,7 +73,7 @@ internal static class TbMainMenuScene
         // The profile pictures aren't written either: every speaker's picture exists, blank.
         CommunicationTextBalloonController balloons = SceneSingleton<MainMenuManager>.Instance.communicationPanel.communicationController;
         typeof(CommunicationTextBalloonController).GetField("m_ProfileSprites", k_Private)
-            .SetValue(balloons, new Dictionary<string, Sprite>(new AnyName()) { { "Profile", new Sprite() } });
+            .SetValue(balloons, GameTest.BlankSprites());
     }
 
     /// <summary>
@@ -181,11 +170,6 @@ internal static class TbMainMenuScene
 
 public class MainMenuTests : GameTest
 {
-    static string Text(string id)
-    {
-        return GameData.Instance.text[id];
-    }
-
     /// <summary>The prologue stage cleared, as the first play leaves the save before the main menu.</summary>
     static void ClearPrologue()
     {

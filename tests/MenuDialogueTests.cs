@@ -5,11 +5,6 @@ using Xunit;
 
 public class MenuDialogueTests : GameTest
 {
-    static string Text(string id)
-    {
-        return GameData.Instance.text[id];
-    }
-
     static CommunicationTextBalloon Upper
     {
         get { return SceneSingleton<MainMenuManager>.Instance.communicationPanel.communicationController.upperTextBalloon; }

@@ -15,13 +15,6 @@ using Xunit;
 /// </summary>
 internal static class TdMenu
 {
-    /// <summary>Every name is one key: an atlas whose sprites all exist (blank).</summary>
-    sealed class AnyName : IEqualityComparer<string>
-    {
-        public bool Equals(string x, string y) { return true; }
-        public int GetHashCode(string s) { return 0; }
-    }
-
     static readonly string[] k_UpperPopups = { "goldIncreasePopupPanel", "achievementClearPopupPanel", "upperNormalPopupPanel", "chargeFuelPopupPanel", "chargeCartridgePopupPanel", "helmetChangePopupPanel", "useAgePopup" };
 
     public static MainMenuPopupManager Popups
@@ -44,12 +37,7 @@ internal static class TdMenu
         GameObject loadObject = StandInEngine.CreateSceneObject("MainMenuLoadManager", typeof(AtlasContainer), typeof(MainMenuLoadManager));
         loadObject.GetComponent<MainMenuLoadManager>().enabled = false;
         // The atlas art isn't written: each atlas holds every sprite, blank.
-        var atlases = (Dictionary<string, Dictionary<string, Sprite>>)typeof(AtlasContainer)
-            .GetField("m_Atlases", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(loadObject.GetComponent<AtlasContainer>());
-        foreach (string atlas in new[] { "Ui/HelmetIcons", "Items/ItemIcons", "Ui/BonusStageThumbnail" })
-        {
-            atlases[atlas] = new Dictionary<string, Sprite>(new AnyName()) { { atlas, new Sprite() } };
-        }
+        var atlases = GameTest.FillBlankAtlases(loadObject.GetComponent<AtlasContainer>(), "Ui/HelmetIcons", "Items/ItemIcons", "Ui/BonusStageThumbnail");
         atlases["Ui/WeaponIcons"] = GameData.Instance.weapons.Keys.SelectMany(id => new[] { id, id + "_Schematic" })
             .ToDictionary(id => id, id => new Sprite { name = id });
 
@@ -229,8 +217,8 @@ public class ShopTests : GameTest
 
         // The menu finishes developments once its opening (door, dialogues: scene content) is
         // over; what that opening ends in is set here.
-        SetField(TdMenu.Menu, "m_Weapons", g.GetWeapons());
-        SetField(TdMenu.Menu, "m_CanWeaponPopup", true);
+        SetPrivate(TdMenu.Menu, "m_Weapons", g.GetWeapons());
+        SetPrivate(TdMenu.Menu, "m_CanWeaponPopup", true);
         StepFrames(5);
         Assert.Equal(Global.WeaponState.Developing, g.GetWeapon(weaponId).state);
 
@@ -371,10 +359,5 @@ public class ShopTests : GameTest
         Assert.Equal(0, (int)g.SetAndGetDailyBoxCount());
         Assert.True(box.nextOpenTime.gameObject.activeSelf);
         Assert.False(box.dailyBoxButton.interactable);
-    }
-
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

@@ -85,9 +85,37 @@ public class SceneLoader : MonoBehaviour
         ChangeScene(k_SceneName_CutScene, TransitionType.FadeInOut);
     }
 
+    /// <summary>
+    /// Once a chapter's last stage is cleared, the way to the menu plays that chapter's cut scene
+    /// first; CutSceneManager marks it played before it comes back here, so it plays once.
+    /// </summary>
     public void GotoMainMenu(TransitionType transitionType)
     {
+        if (HasChapterCutSceneToPlay())
+        {
+            GotoCutScene();
+            return;
+        }
+
         ChangeScene(k_SceneName_MainMenu, transitionType);
+    }
+
+    private bool HasChapterCutSceneToPlay()
+    {
+        if (!Global.Instance.IsPlayedPrologue())
+        {
+            return false;
+        }
+
+        string chapterId = Global.Instance.chapterId;
+        ChapterInfo chapterInfo = GameData.Instance.chapters[chapterId];
+        if (string.IsNullOrEmpty(chapterInfo.cutSceneId) || Global.Instance.IsPlayedCutScene(chapterId))
+        {
+            return false;
+        }
+
+        string lastStageId = chapterInfo.stageIdArray[chapterInfo.stageIdArray.Length - 1];
+        return Global.Instance.CanEnterStage(lastStageId);
     }
 
     /// <summary>

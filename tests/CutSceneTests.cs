@@ -1,5 +1,5 @@
-// J5: cutscenes — the prologue's cuts, narration and chapter title, a chapter's cutscene marked as
-// played, and its replay from the main menu's cutscene menu.
+// J5: cutscenes — the prologue's cuts, narration and chapter title, a chapter's cutscene played once
+// on the way to the menu after its last stage, and its replay from the main menu's cutscene menu.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -105,15 +105,31 @@ public class CutSceneTests : GameTest
     }
 
     [Fact]
-    public void ChapterCutSceneIsMarkedPlayedAndReplaysFromTheCutSceneMenu()
+    public void ChapterCutScenePlaysOnceOnTheWayToTheMenuAfterItsLastStageAndReplaysFromTheCutSceneMenu()
     {
         LoadGameDataAndSave();
+        // The prologue played and chapter 1 cleared up to its last stage, whose first clear is this result.
+        string[] stageIds = GameData.Instance.chapters["1"].stageIdArray;
         Global.Instance.AddStageClearScore("Waltz", 10f, 0);
-        Global.Instance.SaveStages();
+        for (int i = 0; i < stageIds.Length - 1; i++)
+        {
+            Global.Instance.AddStageClearScore(stageIds[i], 10f, 0);
+        }
+        string lastStageId = stageIds[stageIds.Length - 1];
+        Global.Instance.stageId = lastStageId;
+        GameResultManager result = GameResultTests.CreateResultScene();
+        SceneSingleton<GameResultLoadManager>.Instance.SendMessage("OnLoadAll");
+        StepFrames(220);
 
-        // First play of chapter 1's cutscene: its title shows the next chapter, then the menu.
+        // The result screen's way to the menu plays chapter 1's cutscene first.
+        result.OnFinishAndGotoMainMenu();
+        StepUntil(() => StandInEngine.ActiveSceneName == "CutScene");
         OpenCutSceneScene();
-        Assert.Equal(GameData.Instance.chapters["1"].cutSceneId, SceneSingleton<CutSceneLoadManager>.Instance.cutSceneId);
+        Assert.Equal("1", SceneSingleton<CutSceneLoadManager>.Instance.chapterId);
+        Assert.Equal("CutScene1", SceneSingleton<CutSceneLoadManager>.Instance.cutSceneId);
+        Assert.False(Global.Instance.IsPlayedCutScene("1"));
+
+        // Its end: the title shows the next chapter, then the menu, where chapter 2 opens.
         CutScene[] cuts = StartCuts(new string[0]);
         cuts[0].OnFinishCut();
         SceneSingleton<CutSceneManager>.Instance.cutSceneNarration.OnNextButton();
@@ -125,6 +141,8 @@ public class CutSceneTests : GameTest
 
         // The cutscene menu (a tab page of the menu; its prefab isn't written) lists it, marked new.
         TbMainMenuScene.Open();
+        Assert.Equal("2", Global.Instance.chapterId);
+        Assert.Equal(Global.OpenState.Open, Global.Instance.GetChapterState("2"));
         GameObject panelPrefab = Resources.Load<GameObject>("CutSceneMenuPanel");
         panelPrefab.GetComponent<CutSceneMenuPanel>().cutsceneInfoObject = Resources.Load<GameObject>("CutSceneMenuButton");
         CutSceneMenuPanel panel = Object.Instantiate(panelPrefab).GetComponent<CutSceneMenuPanel>();

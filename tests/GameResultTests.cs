@@ -16,7 +16,7 @@ public class GameResultTests : GameTest
     /// The load manager is left disabled: its Start runs the launch's loading sequence, which ends
     /// at the licence check; the test calls its post-loading step (OnLoadAll) itself.
     /// </summary>
-    static GameResultManager CreateResultScene(params string[] helmetIcons)
+    internal static GameResultManager CreateResultScene(params string[] helmetIcons)
     {
         GameObject loadPrefab = Resources.Load<GameObject>("Scenes/GameResultLoadManager");
         GameResultLoadManager loadContent = loadPrefab.GetComponent<GameResultLoadManager>();

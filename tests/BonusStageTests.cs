@@ -23,23 +23,45 @@ public class BonusStageTests : GameTest
     }
 
     /// <summary>
+    /// Enters the stage as the arcade room does: the BonusStage scene, whose loading sequence
+    /// (game data, the save, then the licence check) ends at the refused licence's popup.
+    /// </summary>
+    static void EnterBonusStage(string stageId)
+    {
+        StandInEngine.SceneLoader = CreateBonusStageScene;
+        PopupController licencePopups = GlobalUi.Instance.globalPopup.upperPopupController;
+        int shown = licencePopups.GetPopupCount();
+        Global.Instance.selectedBonusStageId = stageId;
+        GlobalUi.Instance.sceneLoader.GotoBonusStage();
+        StepUntil(() => licencePopups.GetPopupCount() > shown);
+        Assert.True(Global.Instance.appLicensingState < 0);
+    }
+
+    /// <summary>
     /// Loads the selected stage's bundle (the loading sequence's step after the licence check) and
     /// hands the stage to the manager when the open animation ends. The prefabs' content that isn't
     /// written is wired first: the "Controller" prefab carries the BonusStageController, and the
     /// thumbnails atlas (art) holds the cartridge sprite.
     /// </summary>
-    static BonusStage LoadSelectedStage(System.Action<GameObject> wireStage)
+    static T LoadSelectedStage<T>(System.Action<T> wireStage) where T : BonusStage
     {
         BonusStageLoadManager loader = Object.FindObjectOfType<BonusStageLoadManager>();
         loader.SendMessage("OnDownloadBonusStage");
         StepUntil(() => GetPrivate<GameObject>(loader, "m_BonusStageObject") != null);
         GetPrivate<GameObject>(loader, "m_BonusStageControllerObject").AddComponent<BonusStageController>();
-        wireStage(GetPrivate<GameObject>(loader, "m_BonusStageObject"));
+        GameObject stage = GetPrivate<GameObject>(loader, "m_BonusStageObject");
+        if (stage.GetComponent<T>() == null)
+        {
+            // WitchIdolInfinity's prefab (in WitchIdol's bundle) carries a WitchIdol: prefab content not written.
+            stage = Resources.Load<GameObject>(loader.bonusStageId + "/" + typeof(T).Name);
+            SetPrivate(loader, "m_BonusStageObject", stage);
+        }
+        wireStage(stage.GetComponent<T>());
         string cartridge = "Cartridge_" + loader.bonusStageId;
         GetPrivate<Dictionary<string, Dictionary<string, Sprite>>>(loader.GetComponent<AtlasContainer>(), "m_Atlases")["Ui/BonusStageThumbnail"][cartridge] = new Sprite { name = cartridge };
 
         loader.openAnimation.OnCompleteOpenAnimation();
-        return SceneSingleton<BonusStageManager>.Instance.bonusStageParent.GetComponentInChildren<BonusStage>();
+        return SceneSingleton<BonusStageManager>.Instance.bonusStageParent.GetComponentInChildren<T>();
     }
 
     static void Press(int button)
@@ -51,26 +73,21 @@ public class BonusStageTests : GameTest
     public void SetTheBombIsEnteredPlayedToItsResultPaysGoldKeepsTheBestScoreAndLeavesForTheMenu()
     {
         LoadGameDataAndSave();
-        StandInEngine.SceneLoader = CreateBonusStageScene;
         const string stageId = "SetTheBomb";
-        Global.Instance.selectedBonusStageId = stageId;
-        GlobalUi.Instance.sceneLoader.GotoBonusStage();
-        // The scene's loading sequence ends at the licence check (refused); the test goes on behind it.
-        StepUntil(() => Object.FindObjectOfType<BonusStageLoadManager>() != null && Global.Instance.appLicensingState < 0);
+        EnterBonusStage(stageId);
         BonusStageInfo info = GameData.Instance.bonusStages[stageId];
         Global.Instance.AddItem(info.cartridgeItemId, 2);
         int gold = Global.Instance.totalGold;
 
-        SetTheBomb game = (SetTheBomb)LoadSelectedStage(stage =>
+        SetTheBomb game = LoadSelectedStage<SetTheBomb>(content =>
         {
             // The stage prefab's three bomb points, each with four colours, and a clip per colour button.
             Sprite[] colours = Enumerable.Range(0, 4).Select(i => new Sprite { name = "Colour" + i }).ToArray();
-            SetTheBomb content = stage.GetComponent<SetTheBomb>();
             content.successClipArray = colours.Select(c => new AudioClip()).ToArray();
             content.pointArray = Enumerable.Range(0, 3).Select(i =>
             {
                 GameObject point = Resources.Load<GameObject>("SetTheBomb/Point" + i + "/SetTheBombPoint");
-                point.transform.SetParent(stage.transform, false);
+                point.transform.SetParent(content.transform, false);
                 point.GetComponent<SetTheBombPoint>().imageArray = colours;
                 return point.GetComponent<SetTheBombPoint>();
             }).ToArray();
@@ -105,28 +122,19 @@ public class BonusStageTests : GameTest
     }
 
     /// <summary>
-    /// A mini-game on its own: its prefab as the bundle holds it (content that isn't written wired
-    /// by the caller) handed to a fresh BonusStageManager as the loader does, then the title and
-    /// the tutorial pressed through to the game, which costs one cartridge.
+    /// A mini-game entered through the BonusStage scene and its loader (content that isn't written
+    /// wired by the caller), then the title and the tutorial pressed through to the game, which
+    /// costs one cartridge.
     /// </summary>
     static T StartMiniGame<T>(string stageId, System.Action<T> wire) where T : BonusStage
     {
-        BonusStageManager old = Object.FindObjectOfType<BonusStageManager>();
-        if (old != null)
-        {
-            Object.Destroy(old.gameObject);
-            StepFrames(1);
-        }
+        EnterBonusStage(stageId);
         Global.Instance.AddItem(GameData.Instance.bonusStages[stageId].cartridgeItemId, 1);
-        BonusStageManager manager = StandInEngine.CreateSceneObject("BonusStageManager", typeof(BonusStageManager)).GetComponent<BonusStageManager>();
-        manager.bonusStageId = stageId;
-        GameObject stage = Resources.Load<GameObject>(stageId + "/" + typeof(T).Name);
-        wire(stage.GetComponent<T>());
-        manager.Init(stage, Resources.Load<GameObject>(stageId + "/BonusStageController"));
+        T game = LoadSelectedStage(wire);
         Press(0);
         Press(0);
         Assert.Equal(0, (int)Global.Instance.GetItemCount(GameData.Instance.bonusStages[stageId].cartridgeItemId));
-        return manager.bonusStageParent.GetComponentInChildren<T>();
+        return game;
     }
 
     static Sprite[] Sprites(int count)
@@ -245,7 +253,7 @@ public class BonusStageTests : GameTest
     public void ArcadeRoomListsTheStagesAndItsEnterPopupAsksForACartridgeThenEntersTheStage()
     {
         LoadGameDataAndSave();
-        const string stageId = "SetTheBomb";
+        const string stageId = "IcecreamShop";
         Global.Instance.AddBonusStage(stageId);
 
         // The main menu's roots the arcade room uses. The load manager stays disabled (its Start
@@ -286,8 +294,16 @@ public class BonusStageTests : GameTest
         Assert.Equal(string.Empty, StandInEngine.ActiveSceneName);
 
         Global.Instance.AddItem(GameData.Instance.bonusStages[stageId].cartridgeItemId, 1);
+        StandInEngine.SceneLoader = CreateBonusStageScene;
         enter.OnConfirmEvent();
         StepUntil(() => StandInEngine.ActiveSceneName == "BonusStage");
         Assert.Equal(stageId, Global.Instance.selectedBonusStageId);
+
+        // Behind the scene's licence check, the stage comes from its own bundle.
+        StepUntil(() => Global.Instance.appLicensingState < 0);
+        BonusStageLoadManager loader = Object.FindObjectOfType<BonusStageLoadManager>();
+        loader.SendMessage("OnDownloadBonusStage");
+        StepUntil(() => GetPrivate<GameObject>(loader, "m_BonusStageObject") != null);
+        Assert.NotNull(GetPrivate<GameObject>(loader, "m_BonusStageObject").GetComponent<IcecreamShop>());
     }
 }

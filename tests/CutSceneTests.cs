@@ -40,22 +40,24 @@ public class CutSceneTests : GameTest
     }
 
     /// <summary>
-    /// The cutscene's bundle (its cuts: art and animation) isn't written: cuts carrying CutScene with
-    /// the given narration text ids stand in for it, handed over as the bundle's load does.
+    /// The cutscene's bundle is loaded by the scene's loader, which places its cutscene under the
+    /// canvas and starts the manager; its cuts (art and animation) aren't written, so that start
+    /// finds no cut. Cuts carrying CutScene with the given narration text ids are put into the
+    /// loaded cutscene, and the manager is started again.
     /// </summary>
     static CutScene[] StartCuts(params string[][] narrations)
     {
-        GameObject group = StandInEngine.CreateSceneObject(SceneSingleton<CutSceneLoadManager>.Instance.cutSceneId);
-        group.transform.SetParent(SceneSingleton<CutSceneLoadManager>.Instance.uiCanvas.transform, false);
+        CutSceneManager manager = SceneSingleton<CutSceneManager>.Instance;
+        StepUntil(() => manager.cutSceneGroupTransform != null);
+        Assert.Same(SceneSingleton<CutSceneLoadManager>.Instance.uiCanvas.transform, manager.cutSceneGroupTransform.parent);
         CutScene[] cuts = new CutScene[narrations.Length];
         for (int i = 0; i < narrations.Length; i++)
         {
             cuts[i] = StandInEngine.CreateSceneObject("Cut" + i, typeof(CutScene)).GetComponent<CutScene>();
             cuts[i].narrationTextIdArray = narrations[i];
-            cuts[i].transform.SetParent(group.transform, false);
+            cuts[i].transform.SetParent(manager.cutSceneGroupTransform, false);
         }
-        SceneSingleton<CutSceneManager>.Instance.cutSceneGroupTransform = group.transform;
-        SceneSingleton<CutSceneManager>.Instance.Init();
+        manager.Init();
         return cuts;
     }
 
@@ -118,7 +120,10 @@ public class CutSceneTests : GameTest
         string lastStageId = stageIds[stageIds.Length - 1];
         Global.Instance.stageId = lastStageId;
         GameResultManager result = GameResultTests.CreateResultScene();
+        GameResultPopupManager resultPopups = SceneSingleton<GameResultPopupManager>.Instance;
         SceneSingleton<GameResultLoadManager>.Instance.SendMessage("OnLoadAll");
+        StepUntil(() => resultPopups.sachikaCouponPopop.gameObject.activeSelf);
+        GameResultTests.Confirm(resultPopups.sachikaCouponPopop);
         StepFrames(220);
 
         // The result screen's way to the menu plays chapter 1's cutscene first.

@@ -53,11 +53,13 @@ public class GameResultTests : GameTest
             popup.transform.SetParent(popups.popupController.transform, false);
             popup.gameObject.SetActive(false);
         }
+        // The coupon popup's art: a sprite for each coupon count, 0 to 7.
+        popups.sachikaCouponPopop.couponSpriteArray = Enumerable.Range(0, 8).Select(i => new Sprite()).ToArray();
         return manager;
     }
 
     /// <summary>Presses the popup's confirm button, then fires its close clip's end event (OnDeactive).</summary>
-    static void Confirm(BasePopup popup)
+    internal static void Confirm(BasePopup popup)
     {
         popup.confirmButton.onClick.Invoke();
         popup.OnDeactive();

@@ -1,5 +1,6 @@
-// J1: launch — game data from the bundle, the save made and loaded again, the licence check.
+// J1: launch — game data from the bundle, every bundle the data names, the save made and loaded again, the licence check.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -36,6 +37,41 @@ public class LaunchTests : GameTest
         Global.Instance.LoadOrSaveFirst();
 
         Assert.Equal(gold + 250, (int)Global.Instance.totalGold);
+    }
+
+    [Fact]
+    public void EveryBundleTheSheetsNameLoads()
+    {
+        LoadGameDataAndSave();
+        // The names as the loaders build them: stages and game modes with their maps
+        // (StageLoadManager), the prologue and each chapter's cutscene (CutSceneLoadManager), the
+        // bonus stages, WitchIdolInfinity in WitchIdol's (BonusStageLoadManager).
+        var names = new HashSet<string> { "cutscene0" };
+        foreach (KeyValuePair<string, StageInfo> stage in GameData.Instance.stages)
+        {
+            names.Add(Utils.RemoveStageVersionString(stage.Key).ToLower());
+            names.Add(stage.Value.mapName.ToLower());
+        }
+        foreach (ChapterInfo chapter in GameData.Instance.chapters.Values)
+        {
+            if (!string.IsNullOrEmpty(chapter.cutSceneId))
+            {
+                names.Add(chapter.cutSceneId.ToLower());
+            }
+        }
+        foreach (string bonusStageId in GameData.Instance.bonusStages.Keys)
+        {
+            names.Add(bonusStageId == "WitchIdolInfinity" ? "witchidol" : bonusStageId.ToLower());
+        }
+
+        GameDataParser parser = SceneSingleton<GameDataParser>.Instance;
+        foreach (string name in names)
+        {
+            bool loaded = false;
+            parser.StartCoroutine(AssetBundleLoader.LoadFromCachedOrDownloadAssetBundle(name + ".assetbundle", () => loaded = true));
+            StepUntil(() => loaded, 20);
+            AssetBundleLoader.UnloadLoadedAssetbundle();
+        }
     }
 
     [Fact]

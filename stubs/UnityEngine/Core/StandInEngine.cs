@@ -65,12 +65,6 @@ namespace UnityEngine
             get { return s_Log; }
         }
 
-        /// <summary>Raised for every Debug line: (level "Log"/"Warning"/"Error"/"Exception", message).</summary>
-        public static event Action<string, string> LogReceived;
-
-        /// <summary>Whether Debug lines are also printed to the console.</summary>
-        public static bool EchoLog { get; set; } = true;
-
         /// <summary>
         /// Application.persistentDataPath: the GAME_PERSISTENT_DATA_PATH environment variable, else
         /// "persistent" under the working directory; settable (tests give each run its own folder).
@@ -238,15 +232,7 @@ namespace UnityEngine
         {
             string line = level == "Log" ? message : level + ": " + message;
             s_Log.Add(line);
-            if (EchoLog)
-            {
-                Console.WriteLine(line);
-            }
-            Action<string, string> handler = LogReceived;
-            if (handler != null)
-            {
-                handler(level, message);
-            }
+            Console.WriteLine(line);
         }
 
         // ---- registry ----

@@ -76,25 +76,13 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; private set; }
     }
 }
 
 namespace UnityEngine.Assertions
 {
-    // Named only by `using` lines in the game; an assertion failure throws this, as in a development build.
+    // Named only by `using` lines in the game.
     public class AssertionException : Exception
     {
-        public AssertionException(string message, string userMessage) : base(message)
-        {
-            this.userMessage = userMessage;
-        }
-
-        public string userMessage { get; private set; }
     }
 }

@@ -40,8 +40,7 @@ public class BonusStageTests : GameTest
     /// <summary>
     /// Loads the selected stage's bundle (the loading sequence's step after the licence check) and
     /// hands the stage to the manager when the open animation ends. The prefabs' content that isn't
-    /// written is wired first: the "Controller" prefab carries the BonusStageController, and the
-    /// thumbnails atlas (art) holds the cartridge sprite.
+    /// written is wired first: the "Controller" prefab carries the BonusStageController.
     /// </summary>
     static T LoadSelectedStage<T>(System.Action<T> wireStage) where T : BonusStage
     {
@@ -57,8 +56,6 @@ public class BonusStageTests : GameTest
             SetPrivate(loader, "m_BonusStageObject", stage);
         }
         wireStage(stage.GetComponent<T>());
-        string cartridge = "Cartridge_" + loader.bonusStageId;
-        GetPrivate<Dictionary<string, Dictionary<string, Sprite>>>(loader.GetComponent<AtlasContainer>(), "m_Atlases")["Ui/BonusStageThumbnail"][cartridge] = new Sprite { name = cartridge };
 
         loader.openAnimation.OnCompleteOpenAnimation();
         return SceneSingleton<BonusStageManager>.Instance.bonusStageParent.GetComponentInChildren<T>();
@@ -257,11 +254,10 @@ public class BonusStageTests : GameTest
         Global.Instance.AddBonusStage(stageId);
 
         // The main menu's roots the arcade room uses. The load manager stays disabled (its Start
-        // runs the loading sequence up to the licence check); the thumbnails atlas is art.
-        GameObject menuLoad = StandInEngine.CreateSceneObject("MainMenuLoadManager", typeof(MainMenuLoadManager), typeof(AtlasContainer));
-        menuLoad.GetComponent<MainMenuLoadManager>().enabled = false;
-        GetPrivate<Dictionary<string, Dictionary<string, Sprite>>>(menuLoad.GetComponent<AtlasContainer>(), "m_Atlases")["Ui/BonusStageThumbnail"] =
-            GameData.Instance.bonusStages.Keys.SelectMany(id => new[] { "Thumbnail_" + id, "Cartridge_" + id }).ToDictionary(n => n, n => new Sprite { name = n });
+        // runs the loading sequence up to the licence check); its thumbnails load is called here.
+        MainMenuLoadManager menuLoad = StandInEngine.CreateSceneObject("MainMenuLoadManager", typeof(MainMenuLoadManager), typeof(AtlasContainer)).GetComponent<MainMenuLoadManager>();
+        menuLoad.enabled = false;
+        menuLoad.LoadBonusStageThumbnails();
         MainMenuPopupManager popups = StandInEngine.CreateSceneObject("MainMenuPopupManager", typeof(MainMenuPopupManager)).GetComponent<MainMenuPopupManager>();
         popups.Init();
         popups.bonusStageEnterPopupPanel.gameObject.SetActive(false);

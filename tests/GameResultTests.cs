@@ -12,11 +12,11 @@ public class GameResultTests : GameTest
     /// wired on the roots' prefabs the way the scene has it: the player object is the Player (with
     /// its UserController, a body sprite and a knock-back curve), the mission rows are two
     /// MissionInfoBoxes, sprite renderers show a sprite, the popups sit under their PopupController,
-    /// and the icon atlases (art; Resources.LoadAll finds none) hold the sprites the screen asks for.
+    /// and the player's helmet and body show their first frame.
     /// The load manager is left disabled: its Start runs the launch's loading sequence, which ends
     /// at the licence check; the test calls its post-loading step (OnLoadAll) itself.
     /// </summary>
-    internal static GameResultManager CreateResultScene(params string[] helmetIcons)
+    internal static GameResultManager CreateResultScene()
     {
         GameObject loadPrefab = Resources.Load<GameObject>("Scenes/GameResultLoadManager");
         GameResultLoadManager loadContent = loadPrefab.GetComponent<GameResultLoadManager>();
@@ -24,15 +24,10 @@ public class GameResultTests : GameTest
         loadPrefab.AddComponent<AtlasContainer>();
         foreach (SpriteLateUpdater updater in new[] { loadContent.playerHelmetLateUpdater, loadContent.playerBodyLateUpdater })
         {
-            updater.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "Idle" };
-            updater.targetSpriteRenderer.sprite = new Sprite { name = "Idle" };
+            updater.GetComponent<SpriteRenderer>().sprite = new Sprite { name = MetaData.k_CommunicationHelmetDirection };
+            updater.targetSpriteRenderer.sprite = new Sprite { name = MetaData.k_CommunicationHelmetDirection };
         }
-        loadContent = Object.Instantiate(loadPrefab).GetComponent<GameResultLoadManager>();
-        var atlasTable = GetPrivate<Dictionary<string, Dictionary<string, Sprite>>>(loadContent.GetComponent<AtlasContainer>(), "m_Atlases");
-        atlasTable["Ui/HelmetIcons"] = helmetIcons.ToDictionary(id => id, id => new Sprite { name = id });
-        atlasTable["Items/ItemIcons"] = new Dictionary<string, Sprite> { { "Schematic", new Sprite { name = "Schematic" } } };
-        GetPrivate<Dictionary<string, Sprite>>(loadContent.playerHelmetLateUpdater, "m_Sprites")["Idle"] = new Sprite { name = "Idle" };
-        GetPrivate<Dictionary<string, Sprite>>(loadContent.playerBodyLateUpdater, "m_Sprites")["Idle"] = new Sprite { name = "Idle" };
+        Object.Instantiate(loadPrefab);
 
         GameObject managerPrefab = Resources.Load<GameObject>("Scenes/GameResultManager");
         GameResultManager managerContent = managerPrefab.GetComponent<GameResultManager>();
@@ -84,7 +79,7 @@ public class GameResultTests : GameTest
         score.AddExp(350);
         score.AddItem("Dynamite");
 
-        GameResultManager manager = CreateResultScene(stage.missionRewardHelmetId);
+        GameResultManager manager = CreateResultScene();
         GameResultPopupManager popups = SceneSingleton<GameResultPopupManager>.Instance;
         SceneSingleton<GameResultLoadManager>.Instance.SendMessage("OnLoadAll");
 

@@ -52,31 +52,6 @@ public abstract class GameTest : IDisposable
         owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
     }
 
-    /// <summary>Every name is one key: a sprite table in which every sprite exists (blank).</summary>
-    sealed class AnyName : IEqualityComparer<string>
-    {
-        public bool Equals(string x, string y) { return true; }
-        public int GetHashCode(string s) { return 0; }
-    }
-
-    /// <summary>A sprite table that gives a blank sprite for any name (the art isn't written).</summary>
-    internal static Dictionary<string, Sprite> BlankSprites()
-    {
-        return new Dictionary<string, Sprite>(new AnyName()) { { string.Empty, new Sprite() } };
-    }
-
-    /// <summary>The atlases the container loaded, each given a blank sprite for any name.</summary>
-    internal static Dictionary<string, Dictionary<string, Sprite>> FillBlankAtlases(AtlasContainer container, params string[] atlases)
-    {
-        var loaded = (Dictionary<string, Dictionary<string, Sprite>>)typeof(AtlasContainer)
-            .GetField("m_Atlases", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container);
-        foreach (string atlas in atlases)
-        {
-            loaded[atlas] = BlankSprites();
-        }
-        return loaded;
-    }
-
     /// <summary>Steps frames until the condition holds; fails after the budget.</summary>
     protected static void StepUntil(Func<bool> condition, int maxFrames = 600)
     {

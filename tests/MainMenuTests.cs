@@ -63,17 +63,8 @@ internal static class TbMainMenuScene
         }
         Assert.True(Global.Instance.appLicensingState < 0);
 
-        // The atlas art isn't written: each atlas the menu loads holds every sprite, blank.
-        GameTest.FillBlankAtlases(SceneSingleton<MainMenuLoadManager>.Instance.GetComponent<AtlasContainer>(),
-            "Ui/HelmetIcons", "Ui/WeaponIcons", "Ui/StageTitleBars", "Ui/BonusStageThumbnail", "Ui/CutsceneThumbnail", "Items/ItemIcons");
-
         // What the licence check's success would call: the menu's own load step.
         typeof(MainMenuLoadManager).GetMethod("OnLoadAll", k_Private).Invoke(SceneSingleton<MainMenuLoadManager>.Instance, null);
-
-        // The profile pictures aren't written either: every speaker's picture exists, blank.
-        CommunicationTextBalloonController balloons = SceneSingleton<MainMenuManager>.Instance.communicationPanel.communicationController;
-        typeof(CommunicationTextBalloonController).GetField("m_ProfileSprites", k_Private)
-            .SetValue(balloons, GameTest.BlankSprites());
     }
 
     /// <summary>
@@ -184,6 +175,8 @@ public class MainMenuTests : GameTest
         ClearPrologue();
         TbMainMenuScene.Open();
         StepFrames(5);
+        // The helmet icon comes from the atlas folder that the menu's load read (data/Resources).
+        Assert.Equal(Global.Instance.helmetIdForResourceLoad, SceneSingleton<MainMenuManager>.Instance.helmetIconImage_UpperMenu.sprite.name);
 
         // Chapter 1 (open) with its stages by floor, then chapter 2 as one locked block.
         Transform list = SceneSingleton<MainMenuManager>.Instance.stageScrollPanel.stageListTransform;

@@ -35,11 +35,13 @@ internal static class TdMenu
     public static void Open()
     {
         GameObject loadObject = StandInEngine.CreateSceneObject("MainMenuLoadManager", typeof(AtlasContainer), typeof(MainMenuLoadManager));
-        loadObject.GetComponent<MainMenuLoadManager>().enabled = false;
-        // The atlas art isn't written: each atlas holds every sprite, blank.
-        var atlases = GameTest.FillBlankAtlases(loadObject.GetComponent<AtlasContainer>(), "Ui/HelmetIcons", "Items/ItemIcons", "Ui/BonusStageThumbnail");
-        atlases["Ui/WeaponIcons"] = GameData.Instance.weapons.Keys.SelectMany(id => new[] { id, id + "_Schematic" })
-            .ToDictionary(id => id, id => new Sprite { name = id });
+        MainMenuLoadManager load = loadObject.GetComponent<MainMenuLoadManager>();
+        load.enabled = false;
+        load.LoadHelmetIcons();
+        load.LoadWeaponIcons();
+        load.LoadBonusStageThumbnails();
+        // The shop tab's page, whose opening loads the item icons.
+        StandInEngine.CreateSceneObject("ShopMenuPanel", typeof(ShopMenuPanel));
 
         // The popups sit under their controllers and start hidden, as in the scene.
         Create<MainMenuPopupManager>(popups =>

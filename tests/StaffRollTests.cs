@@ -29,8 +29,8 @@ public class StaffRollTests : GameTest
         loadContent.enabled = false;
         foreach (SpriteLateUpdater updater in new[] { loadContent.playerHelmetLateUpdater, loadContent.playerBodyLateUpdater })
         {
-            updater.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "Idle" };
-            updater.targetSpriteRenderer.sprite = new Sprite { name = "Idle" };
+            updater.GetComponent<SpriteRenderer>().sprite = new Sprite { name = MetaData.k_CommunicationHelmetDirection };
+            updater.targetSpriteRenderer.sprite = new Sprite { name = MetaData.k_CommunicationHelmetDirection };
         }
         GameObject managerPrefab = Resources.Load<GameObject>("Scenes/StaffRollManager");
         StaffRollManager content = managerPrefab.GetComponent<StaffRollManager>();
@@ -51,11 +51,6 @@ public class StaffRollTests : GameTest
 
         StaffRollManager manager = Object.Instantiate(managerPrefab).GetComponent<StaffRollManager>();
         StaffRollLoadManager load = Object.Instantiate(loadPrefab).GetComponent<StaffRollLoadManager>();
-        foreach (SpriteLateUpdater updater in new[] { load.playerHelmetLateUpdater, load.playerBodyLateUpdater })
-        {
-            var atlas = (Dictionary<string, Sprite>)typeof(SpriteLateUpdater).GetField("m_Sprites", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(updater);
-            atlas["Idle"] = new Sprite { name = "Idle" };
-        }
         load.SendMessage("OnLoadAll");
         return manager;
     }

@@ -118,10 +118,8 @@ public abstract class StageSceneTest : GameTest
         for (int i = 0; i < 2; i++)
         {
             SpriteLateUpdater updater = AddPrefabChild<SpriteLateUpdater>(playerGroup);
-            updater.GetComponent<SpriteRenderer>().sprite = new Sprite();
-            updater.targetSpriteRenderer.sprite = new Sprite();
-            // The sprite atlases it loads are art not written (LoadAll gives none): kept still.
-            updater.enabled = false;
+            updater.GetComponent<SpriteRenderer>().sprite = new Sprite { name = MetaData.k_CommunicationHelmetDirection };
+            updater.targetSpriteRenderer.sprite = new Sprite { name = MetaData.k_CommunicationHelmetDirection };
         }
         GameObject elevatorPrefab = Resources.Load<GameObject>("Elevators/ElevatorNormal");
         ElevatorController parts = AddPrefabChild<ElevatorController>(elevatorPrefab);
@@ -157,14 +155,6 @@ public abstract class StageSceneTest : GameTest
         typeof(StageLoadManager).GetField("m_OriginalStageId", field).SetValue(loader, Utils.RemoveStageVersionString(stageId));
         loader.SendMessage("OnDownloadMap");
         StepUntil(() => stage.playerObject != null);
-        // The speakers' profile sprites are art not written (LoadAll gives none): the test puts in
-        // the ones the game data names, as the atlas would hold them.
-        var profiles = (System.Collections.Generic.Dictionary<string, Sprite>)typeof(CommunicationTextBalloonController).GetField("m_ProfileSprites", field).GetValue(balloons);
-        foreach (DialogueInfo line in GameData.Instance.dialogues.Values)
-        {
-            string name = line.characterName == "Hero" ? "Hero" + Global.Instance.playerId : line.characterName;
-            profiles[name + "_" + (string.IsNullOrEmpty(line.characterExpression) ? "Normal" : line.characterExpression)] = new Sprite();
-        }
         return stage;
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject (Unity engine): text assets
 // read from data/Resources beside the program; prefabs made as content whose root carries the
-// game script named like the asset; other assets (art, sound, fonts) are blank placeholders.
+// game script named like the asset; other assets (art, sound, fonts) are blank placeholders, and a
+// folder of sprites is one blank sprite for each placeholder file in it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,10 +81,27 @@ namespace UnityEngine
             return placeholder;
         }
 
-        /// <summary>No asset folder is bundled: always empty.</summary>
+        /// <summary>
+        /// A folder of sprites: a blank Sprite named for each placeholder file "<name>.png" in
+        /// data/Resources/<path>/, in name order; other asset types, or no such folder, give none.
+        /// </summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            return new T[0];
+            string folder = Path.Combine(Folder, path.Replace('/', Path.DirectorySeparatorChar));
+            if (typeof(T) != typeof(Sprite) || !Directory.Exists(folder))
+            {
+                return new T[0];
+            }
+            List<string> files = new List<string>(Directory.GetFiles(folder, "*.png"));
+            files.Sort(StringComparer.Ordinal);
+            T[] sprites = new T[files.Count];
+            for (int i = 0; i < files.Count; i++)
+            {
+                Sprite sprite = new Sprite();
+                sprite.name = Path.GetFileNameWithoutExtension(files[i]);
+                sprites[i] = (T)(Object)sprite;
+            }
+            return sprites;
         }
 
         internal static void ClearCache()

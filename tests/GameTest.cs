@@ -1,7 +1,6 @@
 // The tests' common start: a fresh engine and save folder for each test, and the launch steps that
 // every job begins behind (game data, then the save).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;

@@ -1,6 +1,5 @@
 // J6: main menu — stage selection by difficulty, chapter and floor, locked chapters, stage enter popup.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,7 +1,6 @@
 // J8: shop — buy a shop weapon, develop and upgrade with the timer and the skip, buy schematics,
 // sell items, the daily supply box.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

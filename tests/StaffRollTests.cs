@@ -1,8 +1,6 @@
 // J19: the staff roll — the elevator comes down, the credit pages show one after another with the
 // staff-roll music, then the title; skip goes to the title at once.
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 

@@ -837,18 +837,7 @@ public static class Utils
     public static void GotoTermsOfService()
     {
         EtcInfo etc = GameData.Instance.etc;
-        string url;
-
-        switch (GetCountryCode())
-        {
-            case MetaData.k_CountryCode_Japan: url = etc.cyletixTermUrl_Japan; break;
-            case MetaData.k_CountryCode_Korea: url = etc.cyletixTermUrl_Korea; break;
-            case MetaData.k_CountryCode_Taiwan: url = etc.cyletixTermUrl_Taiwan; break;
-            case MetaData.k_CountryCode_German: url = etc.cyletixTermUrl_German; break;
-            default: url = etc.cyletixTermUrl; break;
-        }
-
-        Application.OpenURL(url);
+        OpenCountryUrl(etc.cyletixTermUrl_Japan, etc.cyletixTermUrl_Korea, etc.cyletixTermUrl_Taiwan, etc.cyletixTermUrl_German, etc.cyletixTermUrl);
     }
 
     /// <summary>
@@ -857,15 +846,20 @@ public static class Utils
     public static void GotoPrivacyPolicy()
     {
         EtcInfo etc = GameData.Instance.etc;
+        OpenCountryUrl(etc.cyletixPrivacyUrl_Japan, etc.cyletixPrivacyUrl_Korea, etc.cyletixPrivacyUrl_Taiwan, etc.cyletixPrivacyUrl_German, etc.cyletixPrivacyUrl);
+    }
+
+    private static void OpenCountryUrl(string japanUrl, string koreaUrl, string taiwanUrl, string germanUrl, string defaultUrl)
+    {
         string url;
 
         switch (GetCountryCode())
         {
-            case MetaData.k_CountryCode_Japan: url = etc.cyletixPrivacyUrl_Japan; break;
-            case MetaData.k_CountryCode_Korea: url = etc.cyletixPrivacyUrl_Korea; break;
-            case MetaData.k_CountryCode_Taiwan: url = etc.cyletixPrivacyUrl_Taiwan; break;
-            case MetaData.k_CountryCode_German: url = etc.cyletixPrivacyUrl_German; break;
-            default: url = etc.cyletixPrivacyUrl; break;
+            case MetaData.k_CountryCode_Japan: url = japanUrl; break;
+            case MetaData.k_CountryCode_Korea: url = koreaUrl; break;
+            case MetaData.k_CountryCode_Taiwan: url = taiwanUrl; break;
+            case MetaData.k_CountryCode_German: url = germanUrl; break;
+            default: url = defaultUrl; break;
         }
 
         Application.OpenURL(url);

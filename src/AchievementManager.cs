@@ -375,7 +375,7 @@ public class AchievementManager
 
         ResetList();
 
-        if (!string.IsNullOrEmpty(achievement.nextAchievementId))
+        if (!string.IsNullOrEmpty(achievement.nextAchievementId) && !IsCompleted(achievement.nextAchievementId))
         {
             // The next achievement may already meet its count, so it can complete right after this
             // claim.

@@ -161,7 +161,7 @@ public class AlleyGatorSub : EnemyObject
 
         // Shifts every object together so the first one sits exactly on the under-line, keeping
         // relative spacing.
-        var moveCountTotalUntilFirstStop = m_DropObjectList[0].transform.position.y - fistDropObjectUnderLine.position.y;
+        var moveCountTotalUntilFirstStop = fistDropObjectUnderLine.position.y - m_DropObjectList[0].transform.position.y;
         var moveVector = new Vector3(0f, moveCountTotalUntilFirstStop, 0f);
         var enumerator = m_DropObjectList.GetEnumerator();
         GameObject last = null;
@@ -174,7 +174,7 @@ public class AlleyGatorSub : EnemyObject
         // Uses the last spawned object's gap to the first drop position to preset the spawn timer
         // so the next batch follows on from the pre-simulated ones.
         moveCountTotalUntilFirstStop = last.transform.position.y - dropPositionArray[0].transform.position.y;
-        m_ElapsedDropTime = (moveCountTotalUntilFirstStop / dropMinSpeed) * m_DropInteval;
+        m_ElapsedDropTime = moveCountTotalUntilFirstStop / dropMinSpeed;
     }
 
     //AlleyGatorDropObject Move translate

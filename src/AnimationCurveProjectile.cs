@@ -30,8 +30,8 @@ public class AnimationCurveProjectile : MonoBehaviour
 
         transform.localScale = startScale;
 
-        // Curve time is treated as running from 0 to the last key, and progress is the elapsed
-        // fraction of that.
+        // Curve time runs from 0 to the last key; Update evaluates the curve at the elapsed time
+        // and stops at that key.
         m_CurveTotalTime = moveCurve[moveCurve.length - 1].time;
         m_ElapsedTime = 0f;
 
@@ -47,10 +47,9 @@ public class AnimationCurveProjectile : MonoBehaviour
     {
         if (m_IsInMove == true)
         {
-            // Elapsed time is normalised before Evaluate, e.g. 0.5 s into a 2 s curve evaluates at
-            // 0.25, so the curve's keys are read on a 0..1 axis while the total length comes from
-            // the last key's time.
-            float rate = moveCurve.Evaluate(m_ElapsedTime / m_CurveTotalTime);
+            // Elapsed time is passed to Evaluate as is, e.g. 0.5 s into a 2 s curve evaluates at
+            // 0.5, so the curve's keys are read on their own time axis up to the last key's time.
+            float rate = moveCurve.Evaluate(m_ElapsedTime);
             transform.position = Vector3.Lerp(m_StartPosition, m_GoalPosition, rate);
             transform.localScale = Vector3.Lerp(startScale, endScale, rate);
 

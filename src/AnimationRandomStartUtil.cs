@@ -17,6 +17,10 @@ public class AnimationRandomStartUtil : MonoBehaviour
 			Debug.LogError("m_Animator is Null");
 		}
 	}
+	void Start()
+	{
+		OnStart();
+	}
 	void OnStart()
 	{
 		if(onStartTrigger)

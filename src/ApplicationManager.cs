@@ -132,7 +132,7 @@ public class ApplicationManager : MonoBehaviour
                 continue;
 
             // The remaining time is in whole seconds and is used as the dictionary key, so two
-            // weapons finishing in the same second would make Add throw.
+            // weapons finishing in the same second share one entry.
             int remainTime = (int)Utils.GetRemainTime(saveData.developStartTime, GameData.Instance.weapons[name].upgradeInfoArray[(int)saveData.nextUpgradeCount].time).TotalSeconds;
             if(remainTime > 0)
             {
@@ -140,7 +140,7 @@ public class ApplicationManager : MonoBehaviour
 
                 // A next upgrade count of zero counts as a first development; any other count uses
                 // the upgrade text.
-                isDevelopDictionary.Add(remainTime, saveData.nextUpgradeCount == 0 ? true : false);
+                isDevelopDictionary[remainTime] = saveData.nextUpgradeCount == 0 ? true : false;
             }
         }
 

@@ -29,10 +29,10 @@ public class AttachTrigger : MonoBehaviour
 
 	private void OnTriggerEnter2D(Collider2D other)
 	{
-		if (other.CompareTag(this.targetTagName) && other.isActiveAndEnabled)
+		if (this.m_TargetObject == null && other.CompareTag(this.targetTagName) && other.isActiveAndEnabled)
 		{
 			this.m_TargetObject = other.gameObject;
-			this.attachedPositionTransform.position = this.m_TargetObject.transform.position;
+			this.m_TargetObject.transform.position = this.attachedPositionTransform.position;
 			if (this.m_CallbackFunction != null)
 			{
 				this.m_CallbackFunction(this.m_TargetObject);

@@ -64,9 +64,10 @@ public class Bazooka : SecondaryWeaponObject
             WeaponManager.secondaryBombId++;
             BaseObject baseObject = other.GetComponentInParent<BaseObject>();
             // A collider without a BaseObject uses up the rocket (m_IsFire is now false) but
-            // starts no explosion and does not deactivate the object.
+            // starts no explosion; the rocket is recycled at once.
             if (baseObject == null)
             {
+                OnDisable();
                 return;
             }
             baseObject.OnHit(new HitInfo(m_Damage, transform.position, Vector3.up, 5f, WeaponManager.secondaryBombId, m_WeaponId));

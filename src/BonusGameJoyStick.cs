@@ -5,6 +5,7 @@ public class BonusGameJoyStick : MonoBehaviour, IPointerDownHandler, IPointerUpH
 {
 	public BonusStageController bonusStageController;
 
+	[SerializeField]
 	private float sensibilityPercent;
 	private float moveLimit = 20.0f;
 

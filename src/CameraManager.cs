@@ -297,8 +297,8 @@ public class CameraManager : SceneSingleton<CameraManager> {
 		// Enemies are followed through their designated camera target when they have an
 		// EnemyController.
 		this.targetTransform = enemyController == null ? targetTransform : enemyController.cameraTargetTransform;
-		// Uses the passed transform's position, not the enemy camera target, to reset look-ahead.
-		m_LastTargetPosition = targetTransform.position;
+		// Uses the followed transform's position, so the next frame sees no jump in look-ahead.
+		m_LastTargetPosition = this.targetTransform.position;
 		m_MoveDampingTime = moveDampingTime;
 	}
 

@@ -83,9 +83,9 @@ public class BonusStagePopup : MonoBehaviour
 	private void RewardAds()
 	{
 		string itemId = GameData.Instance.bonusStages[SceneSingleton<BonusStageManager>.Instance.bonusStageId].cartridgeItemId;
-		// Adds one cartridge and then confirms as if the player tapped confirm, so the retry
-		// starts and consumes it straight away.
-		Global.Instance.AddItem(itemId, 1);
+		// Adds watchingAdChargeCatridge cartridges and then confirms as if the player tapped
+		// confirm, so the retry starts and consumes one straight away.
+		Global.Instance.AddItem(itemId, GameData.Instance.etc.watchingAdChargeCatridge);
 		Global.Instance.SaveItems();
 		OnConfirmClick();
 	}

@@ -28,7 +28,7 @@ public class ChargeCartridgePopupPanel : BasePopup
 		string itemName = GameData.Instance.text[GameData.Instance.items[m_CartridgeItemId].displayNameTextId];
 		descriptionText.text = Utils.SelectPostPosition(string.Format(GameData.Instance.text["Popup_NoHaveCartridgeItem"], itemName));
 
-		// The amount shown comes from watchingAdChargeCatridge, while RewardAds always adds 1.
+		// The amount shown comes from watchingAdChargeCatridge, which RewardAds also adds.
 		cartridgeCountText.text = "x " + GameData.Instance.etc.watchingAdChargeCatridge.ToString();
 		cartridgeImage.sprite = SceneSingleton<MainMenuLoadManager>.Instance.GetSprite("Ui/BonusStageThumbnail", "Cartridge_" + m_BonusStageId);
 	}
@@ -47,7 +47,7 @@ public class ChargeCartridgePopupPanel : BasePopup
 	{
 		// The item is saved before closing and calling back, so the retried entry sees the new
 		// count.
-		Global.Instance.AddItem(m_CartridgeItemId, (ObscuredInt)1);
+		Global.Instance.AddItem(m_CartridgeItemId, (ObscuredInt)GameData.Instance.etc.watchingAdChargeCatridge);
 		Global.Instance.SaveItems();
 
 		OnCancelEvent();

@@ -615,9 +615,9 @@ public class Chimera : EnemyObject
         Vector3 dir = EnemyObject.m_Player.transform.position - this.transform.position;
         // 이 방향 벡터의 방향을 쌓아놓은 알고리즘으로 각도로 변경.
         float angle = Utils.DirectionToAngle(dir);
-        // The target is this direction scaled by the rush distance, with no added current
-        // position, so it is a vector of length attack3RushDistance from the origin.
-        m_FollowMove.secondFixedTargetPosition = Utils.AngleToDirectionVector3(angle) * attack3RushDistance;
+        // The target is this direction scaled by the rush distance, added to the current
+        // position, so it lies attack3RushDistance away from the boss.
+        m_FollowMove.secondFixedTargetPosition = this.transform.position + Utils.AngleToDirectionVector3(angle) * attack3RushDistance;
         m_FollowMove.ChangeSpeed(attack3RushSpeed);
         m_RushElapsedTime = 0f;
     }

@@ -63,9 +63,9 @@ public class CutSceneMenuPanel : MonoBehaviour
         NewMarkManager.Instance.RemoveNews(NewMarkManager.NewIconMarkType.CutScene);
 
         // 위치조정
-        int scrollHeight = (int)(gridLayoutGroup.cellSize.y * gridLayoutGroup.spacing.y) * transform.childCount + gridLayoutGroup.padding.bottom;
-        // The scroll offset is cell height times vertical spacing per child of this panel, plus
-        // bottom padding; with 100 and 10 and 3 children that is 3000 plus padding.
+        int scrollHeight = (int)(gridLayoutGroup.cellSize.y + gridLayoutGroup.spacing.y) * gridLayoutGroup.transform.childCount + gridLayoutGroup.padding.bottom;
+        // The scroll offset is cell height plus vertical spacing per child of the grid, plus
+        // bottom padding; with 100 and 10 and 3 children that is 330 plus padding.
         gridLayoutGroup.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, scrollHeight);
 
         m_Initialized = true;

@@ -64,6 +64,7 @@ public class DamagedSpriteChangerLate : MonoBehaviour, IDamagedSpriteChanger
 					return;
 				}
 			}
+			this.m_LastSprite = this.m_SpriteRenderer.sprite;
 			return;
 		}
 		// Same frame as last time: the animator may have reset it, so the damaged sprite is

@@ -25,6 +25,7 @@ public class DialogueController : MonoBehaviour
 	private DialogueInfo m_CurrentDialogueInfo;
 	private bool m_IsClosingAnimation;
 	private bool m_IsStarted;
+	private int m_DialogueSerial;
 	private bool m_FinishWithActiveSkipButton;
 	private float m_SkipTimer;
 	private CanvasGroup m_SkipCanvasGroup;
@@ -86,6 +87,7 @@ public class DialogueController : MonoBehaviour
 
 		isSkipCommunication = false;
 		m_IsClosingAnimation = false;
+		SoundManager.Instance.canPlayEffect = true;
 
 		SoundManager.Instance.StopEffect3Loop();
 	}
@@ -181,6 +183,7 @@ public class DialogueController : MonoBehaviour
 		Init();
 
 		m_IsStarted = true;
+		m_DialogueSerial++;
 
 		var diffuculty = Global.Instance.difficultyId;
 		for (int i = 0; i < dialogueIdArray.Length; i++)
@@ -329,14 +332,18 @@ public class DialogueController : MonoBehaviour
 
 		// The callback runs before m_IsStarted is cleared, so a NextDialogue call from it is not
 		// ignored.
+		int serial = m_DialogueSerial;
 		if (m_CallbackFunciton != null)
 			m_CallbackFunciton();
 
-		m_IsStarted = false;
+		// A dialogue started from the callback keeps its own state.
+		if (serial == m_DialogueSerial) {
+			m_IsStarted = false;
 
-		// Callers can keep the skip button for a following dialogue.
-		if (!m_FinishWithActiveSkipButton) {
-			OffSkipFunction();
+			// Callers can keep the skip button for a following dialogue.
+			if (!m_FinishWithActiveSkipButton) {
+				OffSkipFunction();
+			}
 		}
 	}
 

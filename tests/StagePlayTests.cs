@@ -322,6 +322,19 @@ public class StagePlayTests : StageSceneTest
     }
 
     [Fact]
+    public void TheClearDialogueStartedWhenTheEventSceneLineEndsRunsToItsEnd()
+    {
+        LoadGameDataAndSave();
+        StageManager stage = LoadStage<BasicEnemey2Work>("ElectricSoldiers");
+        PlayUntil(stage, () => stage.gameState == StageManager.GameState.Playing);
+
+        // The event scene's line over the player, whose end starts the clear dialogue.
+        bool cleared = false;
+        stage.dialogueController.StartDialogue(new[] { "ES_Event_1" }, () => stage.StartStageClearDialogue(() => cleared = true));
+        PlayUntil(stage, () => cleared);
+    }
+
+    [Fact]
     public void TimeLimitRunsOutOffNormalDifficulty()
     {
         LoadGameDataAndSave();

@@ -98,6 +98,8 @@ public class EnemyController : EnemyObject
 		this.m_Hp = this.hp;
 		this.m_DieCount = 0;
 		this.m_EnemyType = EnemyType.Main;
+		Transform cameraTarget = base.transform.Find("CameraTargetPosition");
+		this.cameraTargetTransform = ((cameraTarget != null) ? cameraTarget : base.transform);
 		this.SetCameraTargetPositionToCenterOfEnemyObjects();
 		SceneSingleton<StageManager>.Instance.SetHpBar(base.gameObject, this.m_Hp, true);
 	}
@@ -132,11 +134,11 @@ public class EnemyController : EnemyObject
 		for (int i = 0; i < num; i++)
 		{
 			// With 7 drops over 3 enemies the share is 3: giving 3, 3, then 1 as the remainder.
-			num4 = ((num3 + num4 <= normalHitDropCount) ? num2 : (normalHitDropCount - num3));
+			num4 = ((num3 + num2 <= normalHitDropCount) ? num2 : (normalHitDropCount - num3));
 			num3 += num4;
-			num7 = ((num6 + num7 <= damagedHitDropCount) ? num5 : (damagedHitDropCount - num6));
+			num7 = ((num6 + num5 <= damagedHitDropCount) ? num5 : (damagedHitDropCount - num6));
 			num6 += num7;
-			num10 = ((num9 + num10 <= dieDropCount) ? num8 : (dieDropCount - num9));
+			num10 = ((num9 + num8 <= dieDropCount) ? num8 : (dieDropCount - num9));
 			num9 += num10;
 			this.subEnemyObjectArray[i].SetAndEnableItemDrop(num4, num7, num10);
 		}

@@ -48,7 +48,10 @@ public class EugenXFlameController : MonoBehaviour
         SceneSingleton<CameraManager>.Instance.Shake(0.3f, 0.4f);
         m_FireSetIndex = 0;
         // First flame lights right away. Later batches follow every m_FlameInterval.
-        ActiveFlame();
+        if (ActiveFlame() == false)
+        {
+            m_State = State.WaitForDispear;
+        }
     }
 
     public void StopFire()

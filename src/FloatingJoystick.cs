@@ -141,9 +141,13 @@ public class FloatingJoystick : MonoBehaviour, IPointerDownHandler, IPointerUpHa
     private void OnEnable()
     {
         ForceTouchPlugin.SetCallbackMethod(this.name, "ChangeForceTouchSupported");
+        if (m_UseX && !CrossPlatformInputManager.AxisExists(horizontalAxisName))
+            CrossPlatformInputManager.RegisterVirtualAxis(m_HorizontalVirtualAxis);
+        if (m_UseY && !CrossPlatformInputManager.AxisExists(verticalAxisName))
+            CrossPlatformInputManager.RegisterVirtualAxis(m_VerticalVirtualAxis);
     }
     /// <summary>
-    /// Axes are registered in Awake but removed here, so re-enabling does not register them again.
+    /// Axes are registered in Awake and removed here; OnEnable registers them again when missing.
     /// </summary>
     private void OnDisable()
     {
@@ -248,6 +252,8 @@ public class FloatingJoystick : MonoBehaviour, IPointerDownHandler, IPointerUpHa
         Vector3 delta = m_StartPosition - value;
         delta.y = -delta.y;
         delta /= m_MovementRange;
+        if (float.IsNaN(delta.x) || float.IsNaN(delta.y))
+            delta = Vector3.zero;
         if (m_UseX)
             m_HorizontalVirtualAxis.Update(-delta.x);
         if (m_UseY)
@@ -433,9 +439,9 @@ public class FloatingJoystick : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
     private void StartAttackBy3DTouchPressure()
     {
-        // The pointer id is used as a touch index; force is floored at 1 so a device that reports
+        // The touch is looked up by its finger id; force is floored at 1 so a device that reports
         // 0 still stays under the threshold.
-        float currentForce = Mathf.Max(1f, UnityEngine.Input.GetTouch(m_PointerId).GetForce());
+        float currentForce = Mathf.Max(1f, GetPointerForce());
         if (m_IsActived3DTouchAttack)
         {
             if (currentForce >= k_3DTouchPressureActiveAttack && primaryWeaponButtonObject.activeSelf)
@@ -452,6 +458,17 @@ public class FloatingJoystick : MonoBehaviour, IPointerDownHandler, IPointerUpHa
             if (currentForce <= k_3DTouchPressureReativeAttack)
                 m_IsActived3DTouchAttack = true;
         }
+    }
+
+    private float GetPointerForce()
+    {
+        for (int i = 0; i < UnityEngine.Input.touchCount; ++i)
+        {
+            Touch touch = UnityEngine.Input.GetTouch(i);
+            if (touch.fingerId == m_PointerId)
+                return touch.GetForce();
+        }
+        return 0f;
     }
 
     public void Show(bool value)

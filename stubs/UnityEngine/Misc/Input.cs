@@ -21,6 +21,8 @@ namespace UnityEngine
 
     public struct Touch
     {
+        public int fingerId { get; set; }
+
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }

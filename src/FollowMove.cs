@@ -151,21 +151,27 @@ public class FollowMove : MonoBehaviour {
     }
     else if( directionType == DirectionType.Eight ) {
       var direction = Vector3.zero;
-      if( position.x + k_ArrivedThreshold < this.m_TargetPosition.x ) {
+      if( position.x < this.m_TargetPosition.x ) {
         direction += Vector3.right;
       }
-      else if( position.x - k_ArrivedThreshold > this.m_TargetPosition.x ) {
+      else if( position.x > this.m_TargetPosition.x ) {
         direction += Vector3.left;
       }
 
-      if( position.y + k_ArrivedThreshold < this.m_TargetPosition.y ) {
+      if( position.y < this.m_TargetPosition.y ) {
         direction += Vector3.up;
       }
-      else if( position.y - k_ArrivedThreshold > this.m_TargetPosition.y ) {
+      else if( position.y > this.m_TargetPosition.y ) {
         direction += Vector3.down;
       }
 
-      transform.position = Vector3.MoveTowards(position, position + direction, m_Speed * m_Reverse * Time.deltaTime);
+      var step = m_Speed * m_Reverse * Time.deltaTime;
+      var unit = direction.normalized;
+      transform.position = new Vector3(
+        Mathf.MoveTowards(position.x, this.m_TargetPosition.x, Mathf.Abs(unit.x) * step),
+        Mathf.MoveTowards(position.y, this.m_TargetPosition.y, Mathf.Abs(unit.y) * step),
+        position.z
+      );
     }
     else if( directionType == DirectionType.Four ) {
       var direction = Vector3.zero;
@@ -203,7 +209,7 @@ public class FollowMove : MonoBehaviour {
           break;
       }
 
-      transform.position = Vector3.MoveTowards(position, position + direction, m_Speed * m_Reverse * Time.deltaTime);
+      transform.position = Vector3.MoveTowards(position, position + direction * (direction.x != 0f ? xDiff : yDiff), m_Speed * m_Reverse * Time.deltaTime);
     }
 
     this.m_TargetAngle = Utils.CalAngleDegree(transform.position, this.m_TargetPosition);

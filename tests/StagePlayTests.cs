@@ -335,6 +335,22 @@ public class StagePlayTests : StageSceneTest
     }
 
     [Fact]
+    public void MovesInFourAndEightDirectionsArriveAtTheirTarget()
+    {
+        foreach (FollowMove.DirectionType type in new[] { FollowMove.DirectionType.Four, FollowMove.DirectionType.Eight })
+        {
+            FollowMove move = new GameObject("Boss").AddComponent<FollowMove>();
+            bool arrived = false;
+            move.Init(3f, priority => arrived = true);
+            move.directionType = type;
+            move.secondFixedTargetPosition = new Vector3(2f, 1f, 0f);
+            move.isFollow = true;
+            StepUntil(() => arrived);
+            Assert.True(Vector3.Distance(move.transform.position, move.secondFixedTargetPosition) <= 0.01f);
+        }
+    }
+
+    [Fact]
     public void TimeLimitRunsOutOffNormalDifficulty()
     {
         LoadGameDataAndSave();

@@ -25,6 +25,7 @@ public class FyberSDK : MonoBehaviour
 	private Ad m_RewardedVideoAd;
 	private AdsFinishCallback m_AdsFinishCallback;
 	private float m_PreviousMusicVolume;
+	private bool m_IsMusicMuted;
 
 	public delegate void AdsFinishCallback();
 
@@ -145,6 +146,7 @@ public class FyberSDK : MonoBehaviour
 			StopCoroutine("CheckTimeout");
 			m_PreviousMusicVolume = SoundManager.Instance.musicVolume;
 			SoundManager.Instance.SetMusicVolume(0f);
+			m_IsMusicMuted = true;
 			m_RewardedVideoAd = null;
 		}
 	}
@@ -152,7 +154,7 @@ public class FyberSDK : MonoBehaviour
 	private void OnAdFinished(AdResult result)
 	{
 		// A close after playback only restores music; any other message ends the waiting state,
-		// and only "ERROR" shows the network popup.
+		// restores music muted by a start, and only "ERROR" shows the network popup.
 		if (result.Message == "CLOSE_FINISHED")
 		{
 			var adFormat = result.AdFormat;
@@ -162,6 +164,7 @@ public class FyberSDK : MonoBehaviour
 				// Restores the volume saved in OnAdStarted; if no start was seen, the saved value
 				// is whatever it was last set to, initially 0.
 				SoundManager.Instance.SetMusicVolume(m_PreviousMusicVolume);
+				m_IsMusicMuted = false;
 				Debug.Log("[Fyber] rewarded video closed with result: " + result.Status + "and message: " + result.Message);
 			}
 		}
@@ -169,6 +172,12 @@ public class FyberSDK : MonoBehaviour
 		{
 			StopCoroutine("CheckTimeout");
 			GlobalUi.Instance.globalPopup.CloseLoadingPopup();
+
+			if (m_IsMusicMuted)
+			{
+				SoundManager.Instance.SetMusicVolume(m_PreviousMusicVolume);
+				m_IsMusicMuted = false;
+			}
 
 			if (result.Message == "ERROR")
 				GlobalUi.Instance.globalPopup.ShowSystemPopupPanel(GameData.Instance.text["Popup_NetworkError"], false, null, null);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -496,7 +497,7 @@ public class GameDataParser : SceneSingleton< GameDataParser >
     #region BONUS STAGES
     
     /// <summary>
-    /// One row per bonus stage: id, then 6 columns. float.Parse uses the current culture's decimal
+    /// One row per bonus stage: id, then 6 columns. float.Parse uses the invariant culture's decimal
     /// separator.
     /// </summary>
     void DataParsing_BonusStages( string assetName )
@@ -520,7 +521,7 @@ public class GameDataParser : SceneSingleton< GameDataParser >
             bonusInfo.descriptionTextId = dataGrid[ index++, i ];
             bonusInfo.androidLeaderboardId = dataGrid[ index++, i ];
             bonusInfo.iOSLeaderboardId = dataGrid[ index++, i ];
-            bonusInfo.scoreToGoldRate = float.Parse( dataGrid[ index++, i ] );
+            bonusInfo.scoreToGoldRate = float.Parse( dataGrid[ index++, i ], CultureInfo.InvariantCulture );
             
             GameData.Instance.bonusStages.Add( bonusId, bonusInfo );
         }
@@ -1625,8 +1626,8 @@ public class GameDataParser : SceneSingleton< GameDataParser >
 		etcInfo.watchingAdChargeFuel = int.Parse( dataGrid[ 1, index++ ] );
 		etcInfo.watchingAdChargeCatridge = int.Parse( dataGrid[ 1, index++ ] );
 		etcInfo.missionClearReward = int.Parse( dataGrid[ 1, index++ ] );
-		// float.Parse uses the current culture's decimal separator.
-		etcInfo.itemDropCountRangeRate = float.Parse( dataGrid[ 1, index++ ] );
+		// float.Parse uses the invariant culture's decimal separator.
+		etcInfo.itemDropCountRangeRate = float.Parse( dataGrid[ 1, index++ ], CultureInfo.InvariantCulture );
         etcInfo.androidAppUrl = dataGrid[ 1, index++ ];
         etcInfo.appleId = dataGrid[ 1, index++ ];
         etcInfo.cyletixFAQUrl = dataGrid[ 1, index++ ];

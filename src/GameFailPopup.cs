@@ -106,8 +106,8 @@ public class GameFailPopup : MonoBehaviour
                 yuiNameText.text = GameData.Instance.text["Dialogue_CharacterName_RetiredLeo"];
             }
             yuiCommunicationGroup.SetActive(true);
-            // Random.value can return 1, which would give an index equal to Length.
-            yuiCommunicationText.text = GameData.Instance.text[dialogueIdTable[(int)(Random.value * dialogueIdTable.Length)]];
+            // Random.Range with int bounds excludes the maximum, so the index stays below Length.
+            yuiCommunicationText.text = GameData.Instance.text[dialogueIdTable[Random.Range(0, dialogueIdTable.Length)]];
         }
 
         m_LastShowingFuel = (int)Global.Instance.GetFuel();

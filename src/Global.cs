@@ -621,13 +621,18 @@ public class Global {
     /// screen reloads from the new state.
     /// </summary>
     public void LoadCloudData(string encryptedData, string key) {
-        ResetGame();
         // The same EncryptDecrypt call with the same key is used in SaveCloudData to build the
         // blob, so decoding only works with the key it was built with.
         string a = ObscuredString.EncryptDecrypt(encryptedData, key);
-        // If the JSON cannot be read, m_CloudData keeps whatever ResetGame and SaveAll put there,
-        // so the load falls back to the reset state rather than failing.
-        DeserializeObject(ref m_CloudData, a);
+        // If the JSON cannot be read, the load stops before ResetGame and local progress is kept.
+        Dictionary<string, string> cloudData = null;
+        DeserializeObject(ref cloudData, a);
+        if (cloudData == null) {
+            Debug.LogError("Failed to read cloud data. Local save is kept.");
+            return;
+        }
+        ResetGame();
+        m_CloudData = cloudData;
         LoadAllFromCloudData(m_CloudData);
         NewMarkManager.Instance.LoadAllFromCloudData(m_CloudData);
         SaveAll();

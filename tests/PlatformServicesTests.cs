@@ -61,6 +61,27 @@ public class PlatformServicesTests : GameTest
     }
 
     [Fact]
+    public void ACloudSaveLoadsBackAndOneThatCannotBeReadKeepsLocalProgress()
+    {
+        LoadGameDataAndSave();
+        Global g = Global.Instance;
+        g.IncreaseTotalGold(100);
+        g.SaveResources();
+        string blob = g.SaveCloudData(g.userId);
+        int gold = g.totalGold;
+        g.IncreaseTotalGold(50);
+        g.SaveResources();
+
+        g.LoadCloudData(blob, g.userId);
+        Assert.Equal(gold, (int)g.totalGold);
+
+        g.IncreaseTotalGold(50);
+        g.SaveResources();
+        g.LoadCloudData(blob, "another player");
+        Assert.Equal(gold + 50, (int)g.totalGold);
+    }
+
+    [Fact]
     public void ThePlayAndItsLastEnemyAreSharedAsOnePictureAndRecordingIsUnsupported()
     {
         LoadGameDataAndSave();

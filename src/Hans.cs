@@ -305,6 +305,8 @@ public class Hans : EnemyObject
         if (IsDead())
             return;
 
+        m_IsSideMove = false;
+
         if (!SceneSingleton<StageManager>.Instance.isPlaying || m_Player.IsDead())
         {
             SetState(State.Idle, false);
@@ -586,6 +588,7 @@ public class Hans : EnemyObject
         // Starting the distance at the interval makes the first Update spawn a line at once.
         m_GravityMoveDistance = gravityLineSpawnInterval;
         m_IsGravityMove = true;
+        m_IsSideMove = false;
         m_Speed = gravityHansMoveSpeed;
         SetSideMovePosition();
         SoundManager.Instance.PlayEffect3Loop(soundPlayer.attack4ClipArray[1]);

@@ -124,6 +124,7 @@ public class HansTurret : MovingObject {
 
     public override void OnFinishDie() {
         base.OnFinishDie();
+        m_Hp = hp;
         SetState(State.Idle);
     }
 }

@@ -470,6 +470,7 @@ public class Helga : EnemyObject
             return;
         }
 
+        m_EvadeForAttack3 = false;
         SetState(State.Attack3);
     }
 

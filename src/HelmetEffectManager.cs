@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 using System;
 
+using System.Globalization;
+
 /// <summary>
 /// Plain lazily created singleton holding the current helmet's multipliers and chances; the neutral
 /// values come from Init.
@@ -191,54 +193,54 @@ public class HelmetEffectManager {
 
         switch (type) {
         case "GoldRateUp":
-            // Parsing uses the current culture and throws on malformed values; a later slot of the
+            // Parsing uses the invariant culture and throws on malformed values; a later slot of the
             // same type overwrites an earlier one.
-            m_GoldRateUp = float.Parse(value);
+            m_GoldRateUp = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "ExpRateUp":
-            m_ExpRateUp = float.Parse(value);
+            m_ExpRateUp = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "ItemRateUp":
-            m_ItemRateUp = float.Parse(value);
+            m_ItemRateUp = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "RefillSecondaryWeapon":
-            m_RefillSecondaryWeapon = float.Parse(value);
+            m_RefillSecondaryWeapon = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "PrimaryWeaponDamageUp":
-            m_PrimaryWeaponDamageUp = float.Parse(value);
+            m_PrimaryWeaponDamageUp = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "SecondaryWeaponDamageUp":
-            m_SecondaryWeaponDamageUp = float.Parse(value);
+            m_SecondaryWeaponDamageUp = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "BulletTimeRate":
-            m_BulletTimeRate = float.Parse(value);
+            m_BulletTimeRate = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "MoveSpeedRate":
-            m_MoveSpeedRate = float.Parse(value);
+            m_MoveSpeedRate = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "Screen_Grayscale":
             m_Screen_Grayscale = true;
             break;
         case "RetryFuelCostDecrease":
-            m_RetryFuelCostDecrease = int.Parse(value);
+            m_RetryFuelCostDecrease = int.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "RetryFuelFreeRate":
-            m_RetryFuelFreeRate = float.Parse(value);
+            m_RetryFuelFreeRate = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "ReviveRate":
-            m_ReviveRate = float.Parse(value);
+            m_ReviveRate = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "EvadeRate":
-            m_EvadeRate = float.Parse(value);
+            m_EvadeRate = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "ItemMagnetScale":
-            m_ItemMagnetScale = float.Parse(value);
+            m_ItemMagnetScale = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "PrimaryWeaponInstallSpeedUp":
-            m_PrimaryWeaponInstallSpeed = float.Parse(value);
+            m_PrimaryWeaponInstallSpeed = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "SecondaryWeaponInstallSpeedUp":
-            m_SecondaryWeaponInstallSpeed = float.Parse(value);
+            m_SecondaryWeaponInstallSpeed = float.Parse(value, CultureInfo.InvariantCulture);
             break;
         case "SpecialWeaponDamageUp10p":
             // For these types the value field holds the target weapon id, not a number.

@@ -52,6 +52,12 @@ public class HorizontalScroller : MonoBehaviour
 	{
 		m_CurrentTabIndex = 0;
 		m_RectTransform.anchoredPosition3D = m_OriginalPosition;
+		if (m_IsMoving)
+		{
+			m_IsMoving = false;
+			m_IsInMoveAnyTap = false;
+		}
+		m_Velocity = Vector3.zero;
 
 			
 		// Tab 0 needs no back-key handler, so any one registered by an earlier slide is dropped.

@@ -120,10 +120,9 @@ public class JetSkiSoldier : EnemyObject
     protected override void StartAttack()
     {
         base.StartAttack();
-        // The third argument is the repeat period in seconds, so attackLoopCount sets both the
-        // number of rounds and the seconds between them; e.g. 2 gives a round after 1.5s and then
-        // every 2s.
-        InvokeRepeating("FireBullets", attackInterval, attackLoopCount);
+        // The third argument is the repeat period in seconds, so attackInterval sets both the
+        // first delay and the seconds between rounds; attackLoopCount only sets the number of rounds.
+        InvokeRepeating("FireBullets", attackInterval, attackInterval);
     }
 
     // 특정 간격으로 반복 처리

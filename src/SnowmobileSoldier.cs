@@ -87,9 +87,9 @@ public class SnowmobileSoldier : EnemyObject {
 	protected override void StartAttack() {
 		base.StartAttack();
 
-		// InvokeRepeating uses attackLoopCount as the repeat rate in seconds. It is not a count.
-		// The loop stops only when FireBullets cancels it.
-		InvokeRepeating("FireBullets", attackInterval, attackLoopCount);
+		// The third argument is the repeat period in seconds, so attackInterval sets both the first
+		// delay and the seconds between rounds; the loop stops only when FireBullets cancels it.
+		InvokeRepeating("FireBullets", attackInterval, attackInterval);
 	}
 
 	protected virtual void FireBullets() {

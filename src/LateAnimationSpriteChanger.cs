@@ -46,10 +46,11 @@ public class LateAnimationSpriteChanger : MonoBehaviour
         if (!m_IsLive) return;
 
         // A new animator sprite name triggers a lookup for its suffixed version. If none is found,
-        // the animator sprite stays and m_LastSprite is kept.
+        // the animator sprite stays and m_LastSprite holds it.
         if (spriteRenderer.sprite.name.Equals(m_CurrentSpriteName) == false)
         {
             m_CurrentSpriteName = spriteRenderer.sprite.name;
+            m_LastSprite = spriteRenderer.sprite;
 
             string changingSpriteName = m_CurrentSpriteName + endfixString;
 

@@ -23,8 +23,8 @@ public class MapBoundaries : MonoBehaviour
         Vector3 localScale = m_ParentTransform.localScale;
         // Map positions are divided by the parent's scale because offsets are in local space; each
         // collider's inner edge ends up on the gapped bound.
-        topCollider.offset = new Vector2(mapBounds.center.x / localScale.x, (mapBounds.max.y - gap) / localScale.y + (bottomCollider.size.y * 0.5f));
-        bottomCollider.offset = new Vector2(mapBounds.center.x / localScale.x, (mapBounds.min.y + gap) / localScale.y - (topCollider.size.y * 0.5f));
+        topCollider.offset = new Vector2(mapBounds.center.x / localScale.x, (mapBounds.max.y - gap) / localScale.y + (topCollider.size.y * 0.5f));
+        bottomCollider.offset = new Vector2(mapBounds.center.x / localScale.x, (mapBounds.min.y + gap) / localScale.y - (bottomCollider.size.y * 0.5f));
         leftCollider.offset = new Vector2((mapBounds.min.x + gap) / localScale.x - (leftCollider.size.x * 0.5f), mapBounds.center.y / localScale.y);
         rightCollider.offset = new Vector2((mapBounds.max.x - gap) / localScale.x + (rightCollider.size.x * 0.5f), mapBounds.center.y / localScale.y);
     }

@@ -506,6 +506,7 @@ public class MenuCommunicationPanel : MonoBehaviour
         indicatorObject.SetActive(false);
         soundWaveObject.SetActive(false);
         buttonIndicator.SetActive(false);
+        m_IsInFunction = false;
         OffSkipFunction();
 
         // Only an open panel needs the close animation. Otherwise OnFinishClose is called

@@ -124,6 +124,8 @@ public class MenuDialogueTests : GameTest
         coupon.OnFinishiAnimation();
         Assert.True(Global.Instance.ContainOldMenuDialogue("SachikaStageOpen"));
         Assert.False(coupon.gameObject.activeSelf);
+        // The coupon step was the dialogue's last: the panel closes.
+        Assert.False(panel.gameObject.activeSelf);
 
         // The coupon book's tab stays shut until Hard's first stage is cleared.
         MainMenuPopupManager popups = SceneSingleton<MainMenuPopupManager>.Instance;

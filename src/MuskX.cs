@@ -310,9 +310,9 @@ public class MuskX : EnemyObject
     {
         base.StartAttack2();
 
-        // Each dive sequence begins at base down speed; OnFinishRush then multiplies it by 1.5 per
-        // call up to 10, e.g. 4, 6, 9, 10.
-        m_DownSpeed = downSpeed;
+        // Each dive sequence begins at base down speed, scaled by the damaged rate when damaged;
+        // OnFinishRush then multiplies it by 1.5 per call up to 10, e.g. 4, 6, 9, 10.
+        m_DownSpeed = m_DamageState == DamageState.Damaged ? downSpeed * damagedSpeedRate : downSpeed;
         // The climb back returns to this spot, so the start position is captured before the dive.
         m_RushStartPosition = transform.position;
         m_RushTargetPosition = new Vector3(transform.position.x, m_RushTargetPosition.y, 0f);

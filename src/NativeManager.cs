@@ -592,7 +592,12 @@ public class NativeManager : MonoBehaviour
 			List<UM_Score> scoresList = leaderBoard.GetScoresList();
 
 			rankingInfo.loadResult = true;
-			rankingInfo.playerScoreInfo = new ScoreInfo(myScore.Rank, myScore.Player.Name, myScore.LongScore);
+			// A player with no score on the board gets an empty entry, shown as no score of theirs.
+			if (myScore != null) {
+				rankingInfo.playerScoreInfo = new ScoreInfo(myScore.Rank, myScore.Player.Name, myScore.LongScore);
+			} else {
+				rankingInfo.playerScoreInfo = new ScoreInfo(0, string.Empty, 0);
+			}
 			rankingInfo.otherScoreInfoList = new List<ScoreInfo>();
 
 			for (int i = 0; i < scoresList.Count; i++)
@@ -713,6 +718,11 @@ public class NativeManager : MonoBehaviour
 
 	private void SaveDataToCloud(SaveType saveType)
 	{
+		// An automatic save is skipped while a cloud load is pending, so the loaded snapshot is still applied.
+		if (saveType == SaveType.Auto && (m_State == State.Loading || m_State == State.LoadingConflict)) {
+			return;
+		}
+
 		m_State    = State.Saving;
 		m_SaveType = saveType;
 
@@ -1022,6 +1032,8 @@ public class NativeManager : MonoBehaviour
 
 			SetLastAccessCloudTimestamp (result.Snapshot.meta.LastModifiedTimestamp);
 		} else {
+			m_State = State.Idle;
+			GlobalUi.Instance.globalPopup.CloseLoadingPopup();
 			GlobalUi.Instance.globalPopup.ShowSystemPopupPanel(GameData.Instance.text["Popup_NetworkError"], true, null, null);
 			Debug.Log (GameData.Instance.text["Popup_NetworkError"]);
 		}

@@ -127,7 +127,8 @@ public class ObjectPool : MonoBehaviour {
     /// </summary>
     public GameObject GetObjectForType(string objectType, Vector3 position) {
         GameObject go = GetObjectForType(objectType);
-        go.transform.position = position;
+        if (go != null)
+            go.transform.position = position;
         return go;
     }
 

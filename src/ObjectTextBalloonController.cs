@@ -49,11 +49,11 @@ public class ObjectTextBalloonController : ObjectPoolController
 			if (isSkipMode)
 			{
 				// Skip mode moves the camera faster, taking 0.1 instead of 0.3.
-				SceneSingleton<CameraManager>.Instance.ChangeTarget(textBalloonTransform, 0.1f);
+				SceneSingleton<CameraManager>.Instance.ChangeTarget(textBalloonObjectTransform, 0.1f);
 			}
 			else
 			{
-				SceneSingleton<CameraManager>.Instance.ChangeTarget(textBalloonTransform, 0.3f);
+				SceneSingleton<CameraManager>.Instance.ChangeTarget(textBalloonObjectTransform, 0.3f);
 			}
 		}
 		screenButton.interactable = true;

@@ -153,8 +153,7 @@ public class Pascal : EnemyObject {
                     if(m_FireflameAttackCount < missileAttackCount) {
                         m_IsMovingForFireflameAttack = true;
 
-                        // The timer is reloaded here, but not on the Attack3 branch; there it
-                        // stays at or below zero until InitAttack runs again.
+                        // The timer is reloaded here and on the Attack3 branch.
                         m_AreaAttackInterval = m_DamageState == DamageState.Normal ? areaAttackInterval : areaAttackInterval_Damaged;
                         // A tight threshold lets the boss reach the flame spot almost exactly;
                         // StartMove changes it again on each later entry to Move.
@@ -162,6 +161,7 @@ public class Pascal : EnemyObject {
                         m_FollowMove.targetTransform = fireflameAttackPosition;
                     }
                     else {
+                        m_AreaAttackInterval = m_DamageState == DamageState.Normal ? areaAttackInterval : areaAttackInterval_Damaged;
                         SetState(State.Attack3);
                     }
                 }
@@ -311,15 +311,14 @@ public class Pascal : EnemyObject {
         base.StartMove();
         m_FollowMove.isFollow = true;
         if(m_IsMovingForFireflameAttack) {
-            // While heading for the flame spot this gives a random stop distance between
-            // fireballMinThreshold and fireballMaxThreshold, replacing the tight value set when
-            // the run began.
-            m_FollowMove.ChangeThreshold(UnityEngine.Random.Range(fireballMinThreshold, fireballMaxThreshold));
+            // While heading for the flame spot this keeps the tight stop distance so the boss
+            // reaches the spot almost exactly.
+            m_FollowMove.ChangeThreshold(0.03f);
         }
         else {
-            // When chasing the player it stops 0.03 away and then fires, unlike the comment's
-            // claim of stopping short.
-            m_FollowMove.ChangeThreshold(0.03f); //Stop and fire bullet before reaching the player approach
+            // When chasing the player it stops a random distance between fireballMinThreshold
+            // and fireballMaxThreshold away and then fires.
+            m_FollowMove.ChangeThreshold(UnityEngine.Random.Range(fireballMinThreshold, fireballMaxThreshold)); //Stop and fire bullet before reaching the player approach
         }
     }
 

@@ -419,6 +419,9 @@ public class Rotoers : EnemyObject
     {
         invincible = true;
 
+        m_ReservedAttackPattern = AttackPattern.None;
+        m_RemainIdleTime = 0;
+
         StopAllProjectiles();
 
         if (m_DamageState == DamageState.Normal)

@@ -330,6 +330,7 @@ public class RotoersArm : EnemyObject
         EnemyObject.m_Player.bodySpriteRenderer.enabled = true;
 
         SceneSingleton<StageManager>.Instance.PlayJoystick();
+        EnemyObject.m_Player.SetSimulated(true);
         // Evasion is blocked only for this one hit, so the grab damage cannot be dodged, and is
         // restored straight after.
         EnemyObject.m_Player.canEvade = false;

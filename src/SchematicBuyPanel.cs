@@ -52,7 +52,8 @@ public class SchematicBuyPanel : MonoBehaviour {
             // When nothing is left to sell, the start time is moved back one refresh period, so
             // the next timer tick counts as due.
             Global.Instance.ResetShopSchematicStartTime(-GameData.Instance.etc.shopSchematicRefreshTime);
-            StartRepeatUpdateTime();
+            CancelInvoke("UpdateTime");
+            InvokeRepeating("UpdateTime", 0.5f, 0.5f);
 
         } else {
             promotionObject.SetActive(true);

@@ -248,15 +248,9 @@ public class ShopTests : GameTest
         LoadGameDataAndSave();
         TdMenu.Open();
         Global g = Global.Instance;
-        Func<SchematicBuyPanel> create = () => TdMenu.Create<SchematicBuyPanel>(p =>
-        {
-            p.schematicItemPanelPrefab = Resources.Load<GameObject>("SchematicItemInfo");
-            p.schematicItemEmptyPrefab = Resources.Load<GameObject>("SchematicItemEmpty");
-            p.gameObject.AddComponent<VerticalLayoutGroup>();
-        });
 
         // Locked before the Ulrich stage's dialogue.
-        SchematicBuyPanel locked = create();
+        SchematicBuyPanel locked = CreateSchematicShop();
         locked.Load();
         Assert.True(locked.noticeObject.activeSelf);
         string floor = GameData.Instance.text["DifficultyFloorPrefix_Normal"] + GameData.Instance.stages["Ulrich"].floorNumber;
@@ -264,7 +258,7 @@ public class ShopTests : GameTest
 
         g.AddNewMenuDialogue("ClearStageUlrich");
         g.RefreshShopSchematics();
-        SchematicBuyPanel shop = create();
+        SchematicBuyPanel shop = CreateSchematicShop();
         shop.Load();
         Assert.False(shop.noticeObject.activeSelf);
         SchematicItemInfo item = shop.schematicItemListTransform.GetComponentsInChildren<SchematicItemInfo>().First();
@@ -287,6 +281,35 @@ public class ShopTests : GameTest
         StepFrames(5);
         Assert.Equal(pieces + 1, (int)g.GetItemCount(weaponId));
         Assert.True(GlobalUi.Instance.globalPopup.cashShopPopupPanel.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void SchematicShopWithEveryWeaponAtItsLastUpgradeWaitsForItsNextRefresh()
+    {
+        LoadGameDataAndSave();
+        TdMenu.Open();
+        Global g = Global.Instance;
+        g.AddNewMenuDialogue("ClearStageUlrich");
+        foreach (var weapon in g.GetWeapons())
+        {
+            weapon.Value.nextUpgradeCount = GameData.Instance.weapons[weapon.Key].upgradeInfoArray.Length;
+        }
+        g.RefreshShopSchematics();
+
+        SchematicBuyPanel shop = CreateSchematicShop();
+        shop.Load();
+        StepFrames(60);
+        Assert.Equal(Text("ShopUI_AllWeaponMax"), shop.noticeText.text);
+    }
+
+    static SchematicBuyPanel CreateSchematicShop()
+    {
+        return TdMenu.Create<SchematicBuyPanel>(p =>
+        {
+            p.schematicItemPanelPrefab = Resources.Load<GameObject>("SchematicItemInfo");
+            p.schematicItemEmptyPrefab = Resources.Load<GameObject>("SchematicItemEmpty");
+            p.gameObject.AddComponent<VerticalLayoutGroup>();
+        });
     }
 
     [Fact]

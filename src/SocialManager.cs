@@ -278,6 +278,7 @@ public class SocialManager : SceneSingleton<SocialManager>
         // Cleared first, which also hides the share button, so an earlier picture is never shared
         // after a failed or skipped capture.
         hasScreenShot = false;
+        m_HasCombine = false;
 
         if (lastDeadEnemy == null)
         {

@@ -365,9 +365,9 @@ public class SoundManager : MonoBehaviour
             return;
         }
 
-        // The same clip that is already playing is left untouched, so it does not restart or fade
-        // again.
-        if (m_MusicSource.isPlaying && m_MusicSource.clip == clip)
+        // The same clip that is already playing, and not fading out, is left untouched, so it does
+        // not restart or fade again.
+        if (m_MusicSource.isPlaying && m_MusicSource.clip == clip && m_MusicVolumeState != MusicVolumeState.FadeOut)
         {
             return;
         }
@@ -438,26 +438,27 @@ public class SoundManager : MonoBehaviour
 
     public void PlayAllEffect()
     {
-        // Resumes only sources that still have a clip. One-shot sounds have none, so paused
-        // one-shots are not resumed here.
+        // Resumes sources that still hold a clip. UnPause only continues playback that
+        // PauseAllEffect paused, so a loop or steady effect that was stopped or had already
+        // finished is not started again.
         if (m_EffectSource.clip != null)
         {
-            m_EffectSource.Play();
+            m_EffectSource.UnPause();
         }
 
         if (m_Effect2Source.clip != null)
         {
-            m_Effect2Source.Play();
+            m_Effect2Source.UnPause();
         }
 
         if (m_Effect3Source.clip != null)
         {
-            m_Effect3Source.Play();
+            m_Effect3Source.UnPause();
         }
 
         if (m_SteadyEffectSource.clip != null)
         {
-            m_SteadyEffectSource.Play();
+            m_SteadyEffectSource.UnPause();
         }
     }
 
@@ -473,6 +474,11 @@ public class SoundManager : MonoBehaviour
 
     public void PlayMusic()
     {
+        if (!m_CanPlayMusic)
+        {
+            return;
+        }
+
         m_MusicSource.Play();
     }
 

@@ -2,11 +2,13 @@
 namespace UnityEngine
 {
     // Play makes the source playing (with a clip) until Stop or Pause; no time-based end, since
-    // nothing is heard. PlayOneShot plays over the source and changes none of its state.
+    // nothing is heard. UnPause resumes only what Pause stopped. PlayOneShot plays over the
+    // source and changes none of its state.
     public sealed class AudioSource : Behaviour
     {
         private float m_Volume = 1f;
         private bool m_Playing;
+        private bool m_Paused;
 
         public AudioClip clip { get; set; }
 
@@ -28,6 +30,7 @@ namespace UnityEngine
         public void Play()
         {
             m_Playing = clip != null;
+            m_Paused = false;
         }
 
         public void PlayOneShot(AudioClip clip)
@@ -37,11 +40,19 @@ namespace UnityEngine
         public void Stop()
         {
             m_Playing = false;
+            m_Paused = false;
         }
 
         public void Pause()
         {
+            m_Paused = m_Paused || m_Playing;
             m_Playing = false;
+        }
+
+        public void UnPause()
+        {
+            m_Playing = m_Playing || m_Paused;
+            m_Paused = false;
         }
     }
 

@@ -97,11 +97,22 @@ public class StageScrollPanel : MonoBehaviour
 
     private void LoadStageList()
     {
-        // Rows are built only once; later Init calls only rescroll. m_LastPlayStagePosition is not
-        // reset, so it always matches the one build.
+        // Rows are built once and rebuilt only after a chapter unlock; other Init calls only rescroll.
+        // m_LastPlayStagePosition is reset with each rebuild, so it always matches the current rows.
         if (stageListTransform.childCount > 0)
         {
-            return;
+            if (!MainMenuManager.hasNewChapter)
+            {
+                return;
+            }
+
+            for (var i = stageListTransform.childCount - 1; i >= 0; i--)
+            {
+                var child = stageListTransform.GetChild(i).gameObject;
+                child.SetActive(false);
+                Destroy(child);
+            }
+            m_LastPlayStagePosition = 0f;
         }
 
         var difficultyId = Global.Instance.GetStageIdExcloudeGameMode();

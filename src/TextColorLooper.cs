@@ -77,7 +77,7 @@ public class TextColorLooper : MonoBehaviour
 
 		if(useSmooth)
 		{
-			m_Text.color = Color.Lerp(m_ColorA, m_ColorB, m_CurrentValue);
+			m_Text.color = Color.Lerp(m_ColorB, m_ColorA, m_CurrentValue);
 		}
 
 		if(m_CurrentValue >= 1f)

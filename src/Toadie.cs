@@ -192,6 +192,8 @@ public class Toadie : EnemyObject
     {
         base.StartAttack2 ();
 
+        m_IsTargetAttached = false;
+
         // The tongue angle is fixed after the aim delay, so the player can dodge after it locks.
         Invoke ( "SetTongueAngle", m_TongueAimTime );
     }

@@ -90,7 +90,8 @@ public class UICenterOnChild : UnityEngine.EventSystems.EventTrigger
 
         float diffY = m_StartPosition - currentDiff;
 
-        m_MinIndex = Mathf.FloorToInt(targetScrollRect.GetComponent<RectTransform>().rect.size.y / cellSize) - targetScrollContent.childCount - 1;
+        Vector2 viewSize = targetScrollRect.GetComponent<RectTransform>().rect.size;
+        m_MinIndex = Mathf.FloorToInt((type == GridLayoutGroup.Axis.Vertical ? viewSize.y : viewSize.x) / cellSize) - targetScrollContent.childCount - 1;
 
         // Example: start 0, content at -450, cellSize 200 gives diffY 450 and index round(2.25) =
         // 2, so the target is -400.

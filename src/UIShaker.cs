@@ -14,9 +14,10 @@ public class UiShaker : MonoBehaviour
 	
 	public void Shake()
 	{
+		if(!m_IsInShake)
+			m_OriginalPosition = target.anchoredPosition;
 		m_IsInShake = true;
 		m_ElapsedTime = 0;
-		m_OriginalPosition = target.anchoredPosition;
 		m_ShakeInterval = shakeInterval;
 	}
 

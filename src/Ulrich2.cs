@@ -270,10 +270,12 @@ public class Ulrich2 : EnemyObject
                 break;
 
             case AttackPattern.Move7Sec:
+                m_IsMovingForLaserAttack = false;
                 m_RemainMoveTime = 7f;
                 SetState(State.Move, true);
                 break;
             case AttackPattern.Move3Sec:
+                m_IsMovingForLaserAttack = false;
                 m_RemainMoveTime = 3f;
                 SetState(State.Move, true);
                 break;
@@ -327,9 +329,10 @@ public class Ulrich2 : EnemyObject
         if (m_State == State.Move)
         {
             m_RemainMoveTime -= Time.deltaTime;
-            // When the time runs out the next pattern starts even if the boss hasn't reached the
-            // player. A move that arrives early punches instead.
-            if (m_RemainMoveTime <= 0)
+            // A timed move (Move3Sec/Move7Sec) starts the next pattern when its time runs out, even
+            // if the boss hasn't reached the player; one that arrives early punches instead. The
+            // laser approach has no time limit and ends on arrival.
+            if (!m_IsMovingForLaserAttack && m_RemainMoveTime <= 0)
             {
                 CheckNextPattern();
             }

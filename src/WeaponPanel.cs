@@ -163,8 +163,8 @@ public class WeaponPanel : MonoBehaviour
 
     public void SelectWeapon(string showingWeaponId)
     {
-        // Grays the previous icon; its id must still be in the dictionary.
-        if (!string.IsNullOrEmpty(m_ShowingWeaponId))
+        // Grays the previous icon if its id is still in the dictionary.
+        if (!string.IsNullOrEmpty(m_ShowingWeaponId) && m_WeaponIconListPanels.ContainsKey(m_ShowingWeaponId))
         {
             m_WeaponIconListPanels[m_ShowingWeaponId].SetSelectMode(false);
         }

@@ -45,8 +45,8 @@ public class ElectricTower : BaseObject
         // deactivated.
         Invoke("SetActiveElectricity", Random.Range(k_MinEffectDelay, k_MaxEffectDelay));
 
-        // Random.value can return 1, which would index one past the end of the clip array.
-        SoundManager.Instance.PlayEffect3(electricpClips[(int)(electricpClips.Length * Random.value)]);
+        // Random.Range with int bounds excludes the maximum, so the index stays below Length.
+        SoundManager.Instance.PlayEffect3(electricpClips[Random.Range(0, electricpClips.Length)]);
     }
 
     public void SetDeactiveElectricity()

@@ -144,7 +144,7 @@ public class ItemManager : SceneSingleton<ItemManager>
         {
             // Weighted pick: with rates 30 and 70 a roll of 45 skips the first, leaving 15, which
             // is below 70, so the second is chosen.
-            randomRate = (int)(Random.value * m_HitTotalRate);
+            randomRate = Random.Range(0, m_HitTotalRate);
             for (int j = 0; j < itemDropInfoArray.Length; j++)
             {
                 itemDropInfo = itemDropInfoArray[j];
@@ -169,7 +169,7 @@ public class ItemManager : SceneSingleton<ItemManager>
 
         for (int i = 0; i < damagedDropCount; i++)
         {
-            randomRate = (int)(Random.value * m_DamagedHitTotalRate);
+            randomRate = Random.Range(0, m_DamagedHitTotalRate);
             for (int j = 0; j < itemDropInfoArray.Length; j++)
             {
                 itemDropInfo = itemDropInfoArray[j];
@@ -193,7 +193,7 @@ public class ItemManager : SceneSingleton<ItemManager>
 
         for (int i = 0; i < dieDropCount; i++)
         {
-            randomRate = (int)(Random.value * m_DieTotalRate);
+            randomRate = Random.Range(0, m_DieTotalRate);
             for (int j = 0; j < itemDropInfoArray.Length; j++)
             {
                 itemDropInfo = itemDropInfoArray[j];

@@ -116,7 +116,7 @@ public class Paluda : EnemyObject
 				else
 				{
 					SceneSingleton<CameraManager>.Instance.Shake(0.3f);
-					SoundManager.Instance.PlayEffect (moveHitClips[(int)(Random.value * moveHitClips.Length)]);
+					SoundManager.Instance.PlayEffect (moveHitClips[Random.Range(0, moveHitClips.Length)]);
 				}
 				pointAttackMove.GoNextTargetPos ();
 				// Starting the timer at the interval spawns a trail on the very next moving frame
@@ -227,12 +227,12 @@ public class Paluda : EnemyObject
 		SoundManager.Instance.PlayEffect (attack2Clip);
 		
 		spiralProjectiles.StartFire();
-		SoundManager.Instance.PlayEffect (rotateClips[(int)(Random.value * rotateClips.Length)]);
+		SoundManager.Instance.PlayEffect (rotateClips[Random.Range(0, rotateClips.Length)]);
 	}
 
 	public void OnPlayRotateSound()
 	{
-		SoundManager.Instance.PlayEffect (rotateClips[(int)(Random.value * rotateClips.Length)]);
+		SoundManager.Instance.PlayEffect (rotateClips[Random.Range(0, rotateClips.Length)]);
 		SoundManager.Instance.PlayEffect (rotateStartClip);
 	}
 	

@@ -60,19 +60,19 @@ public class EnemyController : EnemyObject
 		this.hp = 0;
 		this.m_Hp = 0;
 		this.m_OriginalPosition = base.transform.position;
-		Transform transform = base.transform.Find("CameraTargetPosition");
-		if (transform != null)
+		Transform cameraTarget = base.transform.Find("CameraTargetPosition");
+		if (cameraTarget != null)
 		{
-			this.cameraTargetTransform = transform;
+			this.cameraTargetTransform = cameraTarget;
 		}
 		else
 		{
 			this.cameraTargetTransform = base.transform;
 		}
-		Transform transform2 = base.transform.Find("TextBalloonPosition");
-		if (transform2 != null)
+		Transform textBalloon = base.transform.Find("TextBalloonPosition");
+		if (textBalloon != null)
 		{
-			this.textBalloonTransform = transform2;
+			this.textBalloonTransform = textBalloon;
 		}
 		else
 		{
@@ -121,26 +121,26 @@ public class EnemyController : EnemyObject
 		}
 		// Splits each drop count across sub-enemies, rounding up per share; an empty array divides
 		// by zero.
-		int num = this.subEnemyObjectArray.Length;
-		int num2 = Mathf.CeilToInt((float)normalHitDropCount / (float)num);
-		int num3 = 0;
-		int num4 = 0;
-		int num5 = Mathf.CeilToInt((float)damagedHitDropCount / (float)num);
-		int num6 = 0;
-		int num7 = 0;
-		int num8 = Mathf.CeilToInt((float)dieDropCount / (float)num);
-		int num9 = 0;
-		int num10 = 0;
-		for (int i = 0; i < num; i++)
+		int enemyCount = this.subEnemyObjectArray.Length;
+		int normalHitShare = Mathf.CeilToInt((float)normalHitDropCount / enemyCount);
+		int normalHitGiven = 0;
+		int normalHitDrop = 0;
+		int damagedHitShare = Mathf.CeilToInt((float)damagedHitDropCount / enemyCount);
+		int damagedHitGiven = 0;
+		int damagedHitDrop = 0;
+		int dieShare = Mathf.CeilToInt((float)dieDropCount / enemyCount);
+		int dieGiven = 0;
+		int dieDrop = 0;
+		for (int i = 0; i < enemyCount; i++)
 		{
 			// With 7 drops over 3 enemies the share is 3: giving 3, 3, then 1 as the remainder.
-			num4 = ((num3 + num2 <= normalHitDropCount) ? num2 : (normalHitDropCount - num3));
-			num3 += num4;
-			num7 = ((num6 + num5 <= damagedHitDropCount) ? num5 : (damagedHitDropCount - num6));
-			num6 += num7;
-			num10 = ((num9 + num8 <= dieDropCount) ? num8 : (dieDropCount - num9));
-			num9 += num10;
-			this.subEnemyObjectArray[i].SetAndEnableItemDrop(num4, num7, num10);
+			normalHitDrop = ((normalHitGiven + normalHitShare <= normalHitDropCount) ? normalHitShare : (normalHitDropCount - normalHitGiven));
+			normalHitGiven += normalHitDrop;
+			damagedHitDrop = ((damagedHitGiven + damagedHitShare <= damagedHitDropCount) ? damagedHitShare : (damagedHitDropCount - damagedHitGiven));
+			damagedHitGiven += damagedHitDrop;
+			dieDrop = ((dieGiven + dieShare <= dieDropCount) ? dieShare : (dieDropCount - dieGiven));
+			dieGiven += dieDrop;
+			this.subEnemyObjectArray[i].SetAndEnableItemDrop(normalHitDrop, damagedHitDrop, dieDrop);
 		}
 	}
 
@@ -207,14 +207,14 @@ public class EnemyController : EnemyObject
 		{
 			return;
 		}
-		Vector3 a = Vector3.zero;
+		Vector3 center = Vector3.zero;
 		for (int i = 0; i < this.subEnemyObjectArray.Length; i++)
 		{
-			a += this.subEnemyObjectArray[i].transform.position;
+			center += this.subEnemyObjectArray[i].transform.position;
 		}
 		// Three enemies at x 0, 3, 6 give a centre x of 3.
-		a /= (float)this.subEnemyObjectArray.Length;
-		this.cameraTargetTransform.position = a;
+		center /= this.subEnemyObjectArray.Length;
+		this.cameraTargetTransform.position = center;
 	}
 
 	private void SetCameraTargetTransform(Transform enemyTransform)

@@ -119,31 +119,31 @@ public class HpBar : MonoBehaviour
 	/// </summary>
 	private void SetPartMaxHp()
 	{
-		int num = 0;
-		if (m_MaxHp < 10000f)
+		int partCount = 0;
+		if (m_MaxHp < k_Line1MaxHp)
 		{
-			num = 1;
+			partCount = 1;
 		}
-		else if (m_MaxHp < 20000f)
+		else if (m_MaxHp < k_Line2MaxHp)
 		{
-			num = 2;
+			partCount = 2;
 		}
-		else if (m_MaxHp < 30000f)
+		else if (m_MaxHp < k_Line3MaxHp)
 		{
-			num = 3;
+			partCount = 3;
 		}
 		else
 		{
-			num = 4;
+			partCount = 4;
 		}
-		m_PartMaxHp = m_MaxHp / (float)num;
+		m_PartMaxHp = m_MaxHp / partCount;
 	}
 
 	public void ResetDisplayHp()
 	{
 		lowerHpRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 0f);
 		upperHpRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 0f);
-		hitRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 30f);
+		hitRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, k_MinHitWidth);
 		followingHpRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 0f);
 	}
 
@@ -174,9 +174,9 @@ public class HpBar : MonoBehaviour
 		}
 		m_IsFillMax = false;
 		SetHpBar();
-		if (500f <= value)
+		if (k_MinDamageForShake <= value)
 		{
-			Shake(upperHpRectTransform.rect.size.y * 1.5f);
+			Shake(upperHpRectTransform.rect.size.y * k_IntensityRateWithHpHeight);
 		}
 	}
 
@@ -185,15 +185,15 @@ public class HpBar : MonoBehaviour
 		if ((m_MaxHp > 0f) && (m_PartMaxHp > 0f))
 		{
 			// Line index is the number of parts still holding HP, at least 1. lineColorArray needs
-			// one more entry than the largest part count, because index num - 1 colors the lower
+			// one more entry than the largest part count, because index lineIndex - 1 colors the lower
 			// line.
-			int num = Mathf.Max(1, Mathf.CeilToInt(m_DisplayHp / m_PartMaxHp));
-			m_UpperImage.color = lineColorArray[num];
-			m_LowerImage.color = lineColorArray[(num - 1)];
+			int lineIndex = Mathf.Max(1, Mathf.CeilToInt(m_DisplayHp / m_PartMaxHp));
+			m_UpperImage.color = lineColorArray[lineIndex];
+			m_LowerImage.color = lineColorArray[(lineIndex - 1)];
 			lowerHpRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, m_MaxHpWidth);
 			upperHpRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Utils.MapInterval(m_PartHp, 0f, m_PartMaxHp, 0f, m_MaxHpWidth));
 			// The hit flash never narrows below 30 units, even at zero HP in the part.
-			hitRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Utils.MapInterval(m_PartHp, 0f, m_PartMaxHp, 30f, m_MaxHitWidth));
+			hitRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Utils.MapInterval(m_PartHp, 0f, m_PartMaxHp, k_MinHitWidth, m_MaxHitWidth));
 		}
 	}
 
@@ -231,7 +231,7 @@ public class HpBar : MonoBehaviour
 	{
 		m_ShakeIntensity = intensity;
 		m_ShakeCurrentIntensity = intensity;
-		m_ShakeTimer = 0.2f;
+		m_ShakeTimer = k_ShakeTime;
 		m_ShakeIntervalTimer = 0f;
 		m_HitImage.enabled = true;
 	}
@@ -251,9 +251,9 @@ public class HpBar : MonoBehaviour
 		{
 			// Fill-up runs at half of max HP per second, so a full bar takes about two seconds
 			// whatever the max HP.
-			float num = Time.deltaTime * m_MaxHp * 0.5f;
-			m_DisplayHp += num;
-			m_PartHp += num;
+			float fillAmount = Time.deltaTime * m_MaxHp * k_FillMaxRate;
+			m_DisplayHp += fillAmount;
+			m_PartHp += fillAmount;
 			// Each time a part fills, the upper line restarts from empty while the color index
 			// moves up.
 			if (m_PartHp >= m_PartMaxHp)
@@ -275,7 +275,7 @@ public class HpBar : MonoBehaviour
 			// current part value.
 			if (m_PartHp < m_FollowingHp)
 			{
-				m_FollowingHp -= Time.deltaTime * 1500f;
+				m_FollowingHp -= Time.deltaTime * k_FollowRate;
 				if (m_FollowingHp < 0f)
 				{
 					m_FollowingHp = 0f;
@@ -297,13 +297,13 @@ public class HpBar : MonoBehaviour
 	{
 		if (m_ShakeIntervalTimer <= 0f)
 		{
-			m_ShakeIntervalTimer = 0.017f;
+			m_ShakeIntervalTimer = k_ShakeInterval;
 			// Shake strength fades linearly to zero over the 0.2 second shake, and a new offset is
 			// picked only about every 0.017 seconds.
-			m_ShakeCurrentIntensity = m_ShakeIntensity * m_ShakeTimer / 0.2f;
-			Vector3 b = UnityEngine.Random.insideUnitCircle * m_ShakeCurrentIntensity;
-			upperHpRectTransform.localPosition = m_OriginalHpLocalPosition + b;
-			hitRectTransform.localPosition = m_OriginalHitLocalPosition + b;
+			m_ShakeCurrentIntensity = m_ShakeIntensity * m_ShakeTimer / k_ShakeTime;
+			Vector3 shakeOffset = UnityEngine.Random.insideUnitCircle * m_ShakeCurrentIntensity;
+			upperHpRectTransform.localPosition = m_OriginalHpLocalPosition + shakeOffset;
+			hitRectTransform.localPosition = m_OriginalHitLocalPosition + shakeOffset;
 		}
 		else
 		{

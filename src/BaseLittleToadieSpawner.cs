@@ -46,8 +46,8 @@ public class BaseLittleToadieSpawner : ObjectPoolController
 	{
 		// Picks a random prefab and fetches a pooled instance by that prefab's name, so pool keys
 		// must match prefab names.
-		GameObject @object = base.GetObject(this.littleToadieObject[UnityEngine.Random.Range(0, this.littleToadieObject.Length)].name);
-		LittleToadie component = @object.GetComponent<LittleToadie>();
+		GameObject pooledObject = base.GetObject(this.littleToadieObject[UnityEngine.Random.Range(0, this.littleToadieObject.Length)].name);
+		LittleToadie component = pooledObject.GetComponent<LittleToadie>();
 		component.Init(position, this.m_LittleToadieSpeed);
 		return component;
 	}
@@ -80,40 +80,40 @@ public class BaseLittleToadieSpawner : ObjectPoolController
 		// five entries.
 		string name = this.littleToadieParticleObjectArray[this.m_ParticleCount % 5].name;
 		this.m_ParticleCount++;
-		GameObject @object = base.GetObject(name);
-		DropObject component = @object.GetComponent<DropObject>();
+		GameObject pooledObject = base.GetObject(name);
+		DropObject component = pooledObject.GetComponent<DropObject>();
 		component.Init(position, direction, speed, height, heightSpeed);
 	}
 
 	public void StartParticles(Vector3 position, Vector3 direction, float speed)
 	{
-		float num = Utils.DirectionToAngle(direction);
+		float directionAngle = Utils.DirectionToAngle(direction);
 		float angle = 0f;
 		// One particle scatters in a random direction with a slow speed between 0.5 and 2.
-		for (int i = 0; i < 1; i++)
+		for (int i = 0; i < k_CircleParticleCount; i++)
 		{
 			angle = UnityEngine.Random.Range(0f, 360f);
-			Vector3 direction2 = Utils.AngleToDirection(angle);
-			float num2 = UnityEngine.Random.Range(0.5f, 2f);
-			this.StartParticle(position, direction2, 0.1f, num2, num2 * 0.5f);
+			Vector3 particleDirection = Utils.AngleToDirection(angle);
+			float particleSpeed = UnityEngine.Random.Range(k_ParticleDropExtraMinSpeed, k_ParticleDropExtraMaxSpeed);
+			this.StartParticle(position, particleDirection, k_ParticleDropHeight, particleSpeed, particleSpeed * k_ParticleHeightSpeedRate);
 		}
-		for (int j = 0; j < 2; j++)
+		for (int j = 0; j < k_DirectionParticleCount; j++)
 		{
 			// With positive speed, two particles fan within 30 degrees either side of the travel
 			// direction; otherwise they scatter randomly.
 			if (speed > 0f)
 			{
-				angle = num + UnityEngine.Random.Range(-30f, 30f);
+				angle = directionAngle + UnityEngine.Random.Range(-k_DirectionParticleDeltaAngle, k_DirectionParticleDeltaAngle);
 			}
 			else
 			{
 				angle = UnityEngine.Random.Range(0f, 360f);
 			}
-			Vector3 direction3 = Utils.AngleToDirection(angle);
+			Vector3 particleDirection = Utils.AngleToDirection(angle);
 			// Rise speed is half the horizontal speed, e.g. speed 3 plus 1 gives 4 and a rise
 			// speed of 2.
-			float num3 = speed + UnityEngine.Random.Range(0.5f, 2f);
-			this.StartParticle(position, direction3, 0.1f, num3, num3 * 0.5f);
+			float particleSpeed = speed + UnityEngine.Random.Range(k_ParticleDropExtraMinSpeed, k_ParticleDropExtraMaxSpeed);
+			this.StartParticle(position, particleDirection, k_ParticleDropHeight, particleSpeed, particleSpeed * k_ParticleHeightSpeedRate);
 		}
 	}
 }

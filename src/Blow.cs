@@ -183,13 +183,13 @@ public class Blow : EnemyObject
         // Clamped to 0.002 so a zero or negative inspector value cannot make the spiral fire every
         // frame or misbehave.
         float interval = Mathf.Max(0.002f, spiralProjectileInterval);
-        spiralProjectiles.Init(base.transform, spiralProjectileSpeed, interval, spiralProjectileStartAngle, spiralProjectileAngleSpeed, -1080f);
+        spiralProjectiles.Init(base.transform, spiralProjectileSpeed, interval, spiralProjectileStartAngle, spiralProjectileAngleSpeed, k_CircleProjectileRotationSpeed);
         spiralProjectiles.StopFire();
         // Arrival distance scales with size, e.g. a local scale of 2 gives 0.3 * 2 = 0.6.
-        m_FollowMove.Init(jumpSpeed, null, 0.3f * base.transform.localScale.x);
+        m_FollowMove.Init(jumpSpeed, null, k_ArrivedThreshold * base.transform.localScale.x);
         m_FollowMove.isFollow = false;
         m_FollowMove.targetTransform = EnemyObject.m_PlayerObject.transform;
-        circleProjectiles.Init(base.transform, circleProjectileSpeed, circleProjectileCount, -1080f);
+        circleProjectiles.Init(base.transform, circleProjectileSpeed, circleProjectileCount, k_CircleProjectileRotationSpeed);
     }
 
     /// <summary>
@@ -307,7 +307,7 @@ public class Blow : EnemyObject
             for (int i = 0; i < m_DieDropCount; i++)
             {
                 // Item drops are staggered 0.1 s apart, e.g. 3 drops at 0, 0.1 and 0.2 s.
-                Invoke("DropDieItem", 0.1f * (float)i);
+                Invoke("DropDieItem", 0.1f * i);
             }
         }
         // Kinematic so physics no longer pushes the dying body around.
@@ -387,7 +387,7 @@ public class Blow : EnemyObject
         {
             // Small copies slide from the big one's position to their spawn point at 10 units per
             // second during BeforeAttack.
-            base.transform.position = Vector3.MoveTowards(base.transform.position, smallBlowStartPosition, 10f * Time.deltaTime);
+            base.transform.position = Vector3.MoveTowards(base.transform.position, smallBlowStartPosition, k_SmallBlowStartExplosionSpeed * Time.deltaTime);
         }
     }
 
@@ -411,12 +411,12 @@ public class Blow : EnemyObject
     private void CreateJumpTrace()
     {
         StartSpread();
-        int num = 4;
+        int flameCount = k_SmallBlowJumpRemainFlameCount;
         if (isBigBlow)
         {
-            num = 7;
+            flameCount = k_BigBlowJumpRemainFlameCount;
         }
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < flameCount; i++)
         {
             StartFlameTrail();
         }
@@ -432,7 +432,7 @@ public class Blow : EnemyObject
     private void StartMoveTrace()
     {
         Projectile projectile = projectileController.StartProjectile(moveTracePrefab.name, base.transform.position, 0f, 0f, 0f, true, moveTraceLifeTime);
-        projectile.transform.localScale = base.transform.localScale * UnityEngine.Random.Range(0.7f, 1.4f);
+        projectile.transform.localScale = base.transform.localScale * UnityEngine.Random.Range(k_MoveTraceScaleMin, k_MoveTraceScaleMax);
     }
 
     public void OnCreateTraceAndAttack()
@@ -454,10 +454,10 @@ public class Blow : EnemyObject
     {
         // Picks a random point on an ellipse around the body: radius 0.95 times the x scale,
         // flattened to 30% vertically, so flames lie on the ground plane.
-        Vector3 vector = (Vector3)(Utils.RandomOnUnitCircle() * 0.95f * 1f * base.transform.localScale.x);
-        vector = new Vector3(vector.x, vector.y * 0.3f, 0f);
+        Vector3 flameOffset = Utils.RandomOnUnitCircle() * k_FlameEmitterRadius * base.transform.localScale.x;
+        flameOffset = new Vector3(flameOffset.x, flameOffset.y * k_FlameEmitterYRate, 0f);
         // Lifetime is spreadLifeTime plus or minus 5 s; at the default 5 it ranges from 0 to 10 s.
-        projectileController.StartProjectile(traceFlamePrefab.name, base.transform.position + vector, 0f, 0f, 0f, true, UnityEngine.Random.Range(spreadLifeTime - 5f, spreadLifeTime + 5f));
+        projectileController.StartProjectile(traceFlamePrefab.name, base.transform.position + flameOffset, 0f, 0f, 0f, true, UnityEngine.Random.Range(spreadLifeTime - k_FlameRemainRandomInterval, spreadLifeTime + k_FlameRemainRandomInterval));
     }
 
     public void OnPlaySound_Vibration()
@@ -479,7 +479,7 @@ public class Blow : EnemyObject
 
     public void JumpShake()
     {
-        float shakeTime = isBigBlow ? 0.3f : 0.1f;
+        float shakeTime = isBigBlow ? k_BigBlowShakeTime : k_SmallBlowShakeTime;
         SceneSingleton<CameraManager>.Instance.Shake(shakeTime);
     }
 
@@ -555,11 +555,11 @@ public class Blow : EnemyObject
         if (m_MovePattern == MovePattern.RandomTarget || isRandomPosition)
         {
             Bounds playerAttackBounds = SceneSingleton<StageManager>.Instance.playerAttackBounds;
-            Vector3 vector = new Vector3(UnityEngine.Random.Range(playerAttackBounds.min.x, playerAttackBounds.max.x), UnityEngine.Random.Range(playerAttackBounds.min.y, playerAttackBounds.max.y));
-            m_RandomTargetPosition = vector;
+            Vector3 randomTarget = new Vector3(UnityEngine.Random.Range(playerAttackBounds.min.x, playerAttackBounds.max.x), UnityEngine.Random.Range(playerAttackBounds.min.y, playerAttackBounds.max.y));
+            m_RandomTargetPosition = randomTarget;
             m_FollowMove.targetTransform = null;
-            m_FollowMove.secondFixedTargetPosition = vector;
-            m_Attack2Direction = Vector3.Normalize(vector - base.transform.position);
+            m_FollowMove.secondFixedTargetPosition = randomTarget;
+            m_Attack2Direction = Vector3.Normalize(randomTarget - base.transform.position);
         }
         else
         {
@@ -567,8 +567,8 @@ public class Blow : EnemyObject
             // A cross product with forward or back gives a vector perpendicular to the line to the
             // player, on a random side, so charges swing past the player instead of going straight
             // at them.
-            Vector3 vector2 = Vector3.Cross(EnemyObject.m_PlayerObject.transform.position - base.transform.position, (((double)UnityEngine.Random.value < 0.5) ? Vector3.forward : Vector3.back)).normalized * attack2TargetRadius;
-            m_Attack2Direction = Vector3.Normalize(EnemyObject.m_PlayerObject.transform.position - base.transform.position + vector2);
+            Vector3 sideOffset = Vector3.Cross(EnemyObject.m_PlayerObject.transform.position - base.transform.position, ((UnityEngine.Random.value < 0.5f) ? Vector3.forward : Vector3.back)).normalized * attack2TargetRadius;
+            m_Attack2Direction = Vector3.Normalize(EnemyObject.m_PlayerObject.transform.position - base.transform.position + sideOffset);
         }
     }
 

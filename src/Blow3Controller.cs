@@ -58,21 +58,21 @@ public class Blow3Controller : EnemyController
 
     public void StartSmallBlows()
     {
-        float num = 0f;
-        float num2 = 0f;
+        float angle = 0f;
+        float distance = 0f;
         Blow blow = null;
         for (int i = 1; i < subEnemyObjectArray.Length; i++)
         {
             subEnemyObjectArray[i].gameObject.SetActive(true);
             // Spreads the copies evenly round a circle starting straight down, e.g. 3 copies at
             // -90, 30 and 150 degrees.
-            num = -90f + 360f / (float)(subEnemyObjectArray.Length - 1) * (float)(i - 1);
-            num2 = UnityEngine.Random.Range(1f, 3f);
+            angle = -90f + 360f / (subEnemyObjectArray.Length - 1) * (i - 1);
+            distance = UnityEngine.Random.Range(k_blowSmallGenerateMinRadius, k_blowSmallGenerateMaxRadius);
             subEnemyObjectArray[i].transform.position = subEnemyObjectArray[0].transform.position;
             blow = subEnemyObjectArray[i].GetComponent<Blow>();
             // Each copy starts on the big one's position and moves out to a point 1 to 3 units
             // away in its direction.
-            blow.smallBlowStartPosition = subEnemyObjectArray[0].transform.position + (Vector3)(num2 * Utils.AngleToDirection(num));
+            blow.smallBlowStartPosition = subEnemyObjectArray[0].transform.position + (Vector3)(distance * Utils.AngleToDirection(angle));
             blow.SetState(MovingObject.State.BeforeAttack);
         }
     }

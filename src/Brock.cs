@@ -222,31 +222,31 @@ public class Brock : EnemyObject
 
     private void FireProjectile(int isLeft, float startAngle)
     {
-        Transform transform = null;
-        int num = 0;
+        Transform attackPositionTransform = null;
+        int side = 0;
         if (isLeft == 0)
         {
-            transform = rightAttackPositionTransform;
-            num = 1;
+            attackPositionTransform = rightAttackPositionTransform;
+            side = 1;
         }
         else
         {
-            transform = leftAttackPositionTransform;
+            attackPositionTransform = leftAttackPositionTransform;
             // Mirrors the angle about -90 degrees, e.g. -80 becomes -100, so the left volley fans
             // the other way.
             startAngle -= (startAngle + 90f) * 2f;
-            num = -1;
+            side = -1;
         }
         Vector3 position = default(Vector3);
         // Each shot steps outward and up by the position gap, and the angle steps by the gap in
         // the side's direction.
         for (int i = 0; i < m_ProjectileCount; i++)
         {
-            position = transform.position;
-            position.x += (float)i * m_projectilePositionGap * (float)num;
-            position.y += (float)i * m_projectilePositionGap;
+            position = attackPositionTransform.position;
+            position.x += i * m_projectilePositionGap * side;
+            position.y += i * m_projectilePositionGap;
             linearProjectiles.StartFire(position, startAngle);
-            startAngle += m_ProjectileAngleGap * (float)num;
+            startAngle += m_ProjectileAngleGap * side;
         }
     }
 

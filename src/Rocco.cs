@@ -106,10 +106,9 @@ public class Rocco : EnemyObject
     protected override void OnValidate()
     {
         base.OnValidate();
-        AttackPattern[] array = attackPattern;
-        foreach (AttackPattern attackPattern in array)
+        foreach (AttackPattern pattern in attackPattern)
         {
-            if (attackPattern == AttackPattern.Attack4)
+            if (pattern == AttackPattern.Attack4)
             {
                 Debug.LogError("Attack4 exist In normal Attack Parttern :: Error");
             }
@@ -567,11 +566,11 @@ public class Rocco : EnemyObject
     /// </summary>
     public void OnStartAttack2Projectile()
     {
-        float num = m_ProjectileStartAngle;
+        float angle = m_ProjectileStartAngle;
         for (int i = 0; i < m_ProjectileCount; i++)
         {
-            num += projectileAngleGap;
-            LinearProjectiles.LinearProjectilesController linearProjectilesController = linearProjectiles.StartFire(attack2Position.position + Utils.AngleToDirectionVector3(num) * m_ProjectileRadius, num);
+            angle += projectileAngleGap;
+            LinearProjectiles.LinearProjectilesController linearProjectilesController = linearProjectiles.StartFire(attack2Position.position + Utils.AngleToDirectionVector3(angle) * m_ProjectileRadius, angle);
             // When a ball has covered its distance, it bursts into a ring of small projectiles at
             // its position.
             linearProjectilesController.OnLifeDistanceDie = FireSmallProjectile;
@@ -593,23 +592,23 @@ public class Rocco : EnemyObject
     protected override void StartAttack3()
     {
         m_IsMoveForAttack3 = false;
-        float num = Utils.DirectionToAngle(m_Player.transform.position - base.transform.position);
+        float angle = Utils.DirectionToAngle(m_Player.transform.position - base.transform.position);
         // The rush angle is clamped to ±limit around straight down (-90); with a limit of 60 that
         // is -150 to -30.
-        if (num > -90f + attack3AngleLimit)
+        if (angle > -90f + attack3AngleLimit)
         {
-            num = -90f + attack3AngleLimit;
+            angle = -90f + attack3AngleLimit;
         }
-        else if (num < -90f - attack3AngleLimit)
+        else if (angle < -90f - attack3AngleLimit)
         {
-            num = -90f - attack3AngleLimit;
+            angle = -90f - attack3AngleLimit;
         }
-        m_Attack3RushDirection = Utils.AngleToDirection(num);
-        if (num > -70f)
+        m_Attack3RushDirection = Utils.AngleToDirection(angle);
+        if (angle > -70f)
         {
             m_Animator.SetTrigger(MetaData.k_Hash_Attack3Right);
         }
-        else if (num < -110f)
+        else if (angle < -110f)
         {
             m_Animator.SetTrigger(MetaData.k_Hash_Attack3Left);
         }

@@ -25,26 +25,26 @@ public class InnerPositionCinematicScreen : MonoBehaviour
 	private void LateUpdate()
 	{
 		m_RectTransform.anchoredPosition = m_OriginalPosition;
-		float num = 0f;
-		float num2 = 0f;
-		Vector2 vector = m_ParentRectTransform.anchoredPosition + m_RectTransform.offsetMin;
-		Vector2 vector2 = m_ParentRectTransform.anchoredPosition + m_RectTransform.offsetMax;
-		if (vector.x < displayAreaRectTransform.offsetMin.x)
+		float offsetX = 0f;
+		float offsetY = 0f;
+		Vector2 minCorner = m_ParentRectTransform.anchoredPosition + m_RectTransform.offsetMin;
+		Vector2 maxCorner = m_ParentRectTransform.anchoredPosition + m_RectTransform.offsetMax;
+		if (minCorner.x < displayAreaRectTransform.offsetMin.x)
 		{
-			num = displayAreaRectTransform.offsetMin.x - vector.x;
+			offsetX = displayAreaRectTransform.offsetMin.x - minCorner.x;
 		}
-		else if (displayAreaRectTransform.offsetMax.x < vector2.x)
+		else if (displayAreaRectTransform.offsetMax.x < maxCorner.x)
 		{
-			num = displayAreaRectTransform.offsetMax.x - vector2.x;
+			offsetX = displayAreaRectTransform.offsetMax.x - maxCorner.x;
 		}
-		if (vector.y < displayAreaRectTransform.offsetMin.y)
+		if (minCorner.y < displayAreaRectTransform.offsetMin.y)
 		{
-			num2 = displayAreaRectTransform.offsetMin.y - vector.y;
+			offsetY = displayAreaRectTransform.offsetMin.y - minCorner.y;
 		}
-		else if (displayAreaRectTransform.offsetMax.y < vector2.y)
+		else if (displayAreaRectTransform.offsetMax.y < maxCorner.y)
 		{
-			num2 = displayAreaRectTransform.offsetMax.y - vector2.y;
+			offsetY = displayAreaRectTransform.offsetMax.y - maxCorner.y;
 		}
-		m_RectTransform.anchoredPosition += new Vector2(num, num2);
+		m_RectTransform.anchoredPosition += new Vector2(offsetX, offsetY);
 	}
 }

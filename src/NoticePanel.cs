@@ -43,15 +43,15 @@ public class NoticePanel : MonoBehaviour
     public void AddNotice(string str)
     {
         NoticeItem noticeItem = null;
-        bool flag = false;
+        bool foundIdle = false;
         for (int i = 0; i < noticeMaxCount; i++)
         {
             if (m_ItemList[i].currentState == NoticeItem.State.Idle)
             {
                 noticeItem = m_ItemList[i];
-                flag = true;
+                foundIdle = true;
             }
-            if (!flag && (noticeItem == null || noticeItem.noticeIndex > m_ItemList[i].noticeIndex))
+            if (!foundIdle && (noticeItem == null || noticeItem.noticeIndex > m_ItemList[i].noticeIndex))
             {
                 noticeItem = m_ItemList[i];
             }

@@ -623,10 +623,10 @@ public class Global {
     public void LoadCloudData(string encryptedData, string key) {
         // The same EncryptDecrypt call with the same key is used in SaveCloudData to build the
         // blob, so decoding only works with the key it was built with.
-        string a = ObscuredString.EncryptDecrypt(encryptedData, key);
+        string json = ObscuredString.EncryptDecrypt(encryptedData, key);
         // If the JSON cannot be read, the load stops before ResetGame and local progress is kept.
         Dictionary<string, string> cloudData = null;
-        DeserializeObject(ref cloudData, a);
+        DeserializeObject(ref cloudData, json);
         if (cloudData == null) {
             Debug.LogError("Failed to read cloud data. Local save is kept.");
             return;
@@ -648,8 +648,8 @@ public class Global {
     /// </summary>
     public ResourceSaveData ExtractResourceFromCloudData(string encryptedData, string key) {
         Dictionary<string, string> cloudData = new Dictionary<string, string>();
-        string a = ObscuredString.EncryptDecrypt(encryptedData, key);
-        DeserializeObject(ref cloudData, a);
+        string json = ObscuredString.EncryptDecrypt(encryptedData, key);
+        DeserializeObject(ref cloudData, json);
         if (!cloudData.ContainsKey("Resources")) return null;
         ResourceSaveData resourceSaveData = new ResourceSaveData();
         DeserializeObject(ref resourceSaveData, cloudData["Resources"]);
@@ -657,9 +657,9 @@ public class Global {
     }
 
     public string LoadPrefsAndSetCloudData(string key) {
-        string a = ObscuredPrefs.GetString(key);
-        SetCloudData(key, a);
-        return a;
+        string json = ObscuredPrefs.GetString(key);
+        SetCloudData(key, json);
+        return json;
     }
 
     /// <summary>
@@ -936,8 +936,8 @@ public class Global {
     /// been loaded or saved this session are included.
     /// </summary>
     public string SaveCloudData(string key) {
-        string a = JsonConvert.SerializeObject(m_CloudData);
-        return ObscuredString.EncryptDecrypt(a, key);
+        string json = JsonConvert.SerializeObject(m_CloudData);
+        return ObscuredString.EncryptDecrypt(json, key);
     }
     #endregion
 

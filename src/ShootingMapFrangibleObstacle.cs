@@ -50,8 +50,8 @@ public class ShootingMapFrangibleObstacle : MovingObject
 		{
 			BaseObject componentInParent = coll.transform.GetComponentInParent<BaseObject>();
 			// Knockback points from the obstacle to the player, at the obstacle's own speed.
-			Vector3 vector = (coll.transform.position - base.transform.position).normalized;
-			HitInfo info = new HitInfo(1000, base.transform.position, vector, m_Speed);
+			Vector3 knockbackDirection = (coll.transform.position - base.transform.position).normalized;
+			HitInfo info = new HitInfo(1000, base.transform.position, knockbackDirection, m_Speed);
 			// This assumes the player has a BaseObject in its parents; the result is not
 			// null-checked.
 			componentInParent.OnHit(info);

@@ -123,7 +123,7 @@ public class NoticeItem : MonoBehaviour
         {
             return;
         }
-        if (Mathf.Abs(m_MovingPosition.x - m_GoalPosition.x) < 0.1f && Mathf.Abs(m_MovingPosition.y - m_GoalPosition.y) < 0.1f)
+        if (Mathf.Abs(m_MovingPosition.x - m_GoalPosition.x) < k_AnimationArriedGap && Mathf.Abs(m_MovingPosition.y - m_GoalPosition.y) < k_AnimationArriedGap)
         {
             m_IsMoving = false;
             m_RectTransform.anchoredPosition = m_GoalPosition;
@@ -132,8 +132,8 @@ public class NoticeItem : MonoBehaviour
         {
             // Eased approach that covers a tenth of the gap per frame at 100 fps; it snaps to the
             // goal once within 0.1 on both axes.
-            m_MovingPosition.x += (m_GoalPosition.x - m_MovingPosition.x) * Time.deltaTime * 10f;
-            m_MovingPosition.y += (m_GoalPosition.y - m_MovingPosition.y) * Time.deltaTime * 10f;
+            m_MovingPosition.x += (m_GoalPosition.x - m_MovingPosition.x) * Time.deltaTime * k_AnimationSpeed;
+            m_MovingPosition.y += (m_GoalPosition.y - m_MovingPosition.y) * Time.deltaTime * k_AnimationSpeed;
             m_RectTransform.anchoredPosition = m_MovingPosition;
         }
     }

@@ -93,8 +93,8 @@ public class PointMove : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		m_MovePosList = new List<Transform>(10);
-		m_LoopPatternArray = new bool[5];
+		m_MovePosList = new List<Transform>(k_MaxMovePosListSize);
+		m_LoopPatternArray = new bool[k_MaxLoopParrenArray];
 	}
 
 	/// <summary>
@@ -111,11 +111,11 @@ public class PointMove : MonoBehaviour
 		m_LoopPatternIndex = 0;
 		if (loopPatternArray != null)
 		{
-			if (5 < loopPatternArray.Length)
+			if (k_MaxLoopParrenArray < loopPatternArray.Length)
 			{
 				Debug.LogWarning("Must: loopPatternArray.Length <= k_MaxLoopParrenArray");
 			}
-			m_LoopPatternSize = Mathf.Min(5, loopPatternArray.Length);
+			m_LoopPatternSize = Mathf.Min(k_MaxLoopParrenArray, loopPatternArray.Length);
 			for (int i = 0; i < m_LoopPatternSize; i++)
 			{
 				m_LoopPatternArray[i] = loopPatternArray[i];

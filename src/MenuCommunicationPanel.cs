@@ -449,7 +449,7 @@ public class MenuCommunicationPanel : MonoBehaviour
 
             // The wave runs 3 seconds per 40 characters, clamped to 0.05–3 seconds. For example,
             // 20 characters give 1.5 seconds, which is long enough to pick the long speak clip.
-            float soundWaveSpeakingTime = Mathf.Clamp(3f * message.Length / k_MaxMessageLength, k_MinSoundWaveTime, k_MaxSoundWaveTime);
+            float soundWaveSpeakingTime = Mathf.Clamp(k_TextToTimeRate * message.Length / k_MaxMessageLength, k_MinSoundWaveTime, k_MaxSoundWaveTime);
             m_SoundWave.SetTime(soundWaveSpeakingTime);
             if (info.characterName == "Hero")
             {

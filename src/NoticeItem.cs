@@ -71,11 +71,11 @@ public class NoticeItem : MonoBehaviour
     {
         text.text = str;
         noticeIndex = index;
-        m_ShowTime = 2f;
+        m_ShowTime = k_ShowTime;
         m_State = State.Moveing;
         m_RectTransform.anchoredPosition = k_StartPosition;
         // Slides left by the text width plus 40 units of background padding, capped at 450.
-        m_GoalPosition.x = 0f - Mathf.Min(450f, text.preferredWidth + 40f);
+        m_GoalPosition.x = 0f - Mathf.Min(k_MaxWidth, text.preferredWidth + k_BgWidthOverSize);
         m_GoalPosition.y = 0f;
         m_IsMoving = true;
         m_MovingPosition = m_RectTransform.anchoredPosition;
@@ -99,7 +99,7 @@ public class NoticeItem : MonoBehaviour
         if (currentState == State.Moveing)
         {
             m_MovingPosition.x = m_GoalPosition.x;
-            m_GoalPosition.y -= 53f;
+            m_GoalPosition.y -= k_Height;
             m_IsMoving = true;
         }
     }
@@ -112,7 +112,7 @@ public class NoticeItem : MonoBehaviour
         if (m_ShowTime < 0f)
         {
             m_State = State.Dispear;
-            canvasGroup.alpha -= 2f * Time.deltaTime;
+            canvasGroup.alpha -= k_AlphaDisappearTime * Time.deltaTime;
             if (canvasGroup.alpha <= 0f)
             {
                 base.gameObject.SetActive(false);

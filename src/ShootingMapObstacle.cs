@@ -22,7 +22,7 @@ public class ShootingMapObstacle : BaseObject
 		base.transform.position = m_OriginalPosition;
 		// Always invincible after Init; IsHit rejects hits while invincible.
 		invincible = true;
-		if (isRandomFlipHorizontally && Random.value < 0.5f)
+		if (isRandomFlipHorizontally && Random.value < k_FlipRandomRate)
 		{
 			// Flipping is done by rotating around y, and since this rotation adds to the current
 			// one, repeated Inits can undo an earlier flip.

@@ -1,4 +1,4 @@
-// J11: achievements — progress from the logs, completion with its alarm, the achievement popup from
+// Achievements — progress from the logs, completion with its alarm, the achievement popup from
 // the menu's achievement button, claiming the reward, and the rules that open the next ones.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J2: the user agreement on the logo scene — asked in the listed countries until both terms are
+// The user agreement on the logo scene — asked in the listed countries until both terms are
 // accepted, then on to the prologue (cutscene) or the title.
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J17: bonus stages — enter the BonusStage scene, load the stage's bundle, play the mini-game to its
+// Bonus stages — enter the BonusStage scene, load the stage's bundle, play the mini-game to its
 // result and gold reward, then leave for the main menu; each mini-game's own rules.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J10: cash shop and packs — the shop's buttons from the store's catalogue, the Japanese age check with
+// Cash shop and packs — the shop's buttons from the store's catalogue, the Japanese age check with
 // parent agreement and purchase confirm, a purchase the store answers unpaid, and a paid purchase whose
 // receipt the checks refuse.
 using System;

@@ -1,4 +1,4 @@
-// J5: cutscenes — the prologue's cuts, narration and chapter title, a chapter's cutscene played once
+// Cutscenes — the prologue's cuts, narration and chapter title, a chapter's cutscene played once
 // on the way to the menu after its last stage, and its replay from the main menu's cutscene menu.
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J18: game modes — the weekly list, the first visit's dialogue, the weekend rule, entering a mode
+// Game modes — the weekly list, the first visit's dialogue, the weekend rule, entering a mode
 // and what keeps one shut.
 using System;
 using UnityEngine;

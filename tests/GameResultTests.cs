@@ -1,4 +1,4 @@
-// J16: game result — gold, exp and level-ups, drops, the mission helmet, then retry or back to the menu.
+// Game result — gold, exp and level-ups, drops, the mission helmet, then retry or back to the menu.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

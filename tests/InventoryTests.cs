@@ -1,4 +1,4 @@
-// J9: inventory — equip primary and secondary weapons and helmets, item info, new marks.
+// Inventory — equip primary and secondary weapons and helmets, item info, new marks.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// J1: launch — game data from the bundle, every bundle the data names, the save made and loaded again, the licence check.
+// Launch — game data from the bundle, every bundle the data names, the save made and loaded again, the licence check.
 using System;
 using System.Collections.Generic;
 using System.IO;

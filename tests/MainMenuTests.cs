@@ -1,4 +1,4 @@
-// J6: main menu — stage selection by difficulty, chapter and floor, locked chapters, stage enter popup.
+// Main menu — stage selection by difficulty, chapter and floor, locked chapters, stage enter popup.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The main menu scene as the start program loads it (its root components), opened behind the
-/// licence check, for the menu tests (J5 cutscene menu, J6, J12, J18).
+/// licence check, for the menu tests (cutscene menu, stage selection, menu dialogues, game modes).
 /// </summary>
 internal static class TbMainMenuScene
 {

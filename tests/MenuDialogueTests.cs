@@ -1,4 +1,4 @@
-// J12: menu dialogues and radio — the dialogue that greets a new chapter, mandatory radio
+// Menu dialogues and radio — the dialogue that greets a new chapter, mandatory radio
 // dialogues, tutorial buttons and the coupon animation of the communication panel.
 using UnityEngine;
 using Xunit;

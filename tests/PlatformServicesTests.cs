@@ -1,4 +1,4 @@
-// J20: platform services — the services the start brings up behind the licence check, sign-in
+// Platform services — the services the start brings up behind the licence check, sign-in
 // (not signed in here) and what waits on it (leaderboards, achievements, cloud save), local
 // notifications, analytics events, build version, cheats, and the share picture.
 using System.IO;

@@ -1,4 +1,4 @@
-// J7: player progress — exp and level-up rewards, fuel (use, recharge over time, refill by coins,
+// Player progress — exp and level-up rewards, fuel (use, recharge over time, refill by coins,
 // unlimited) as the fuel gauge and the fuel popups show it, and every save part kept across a reload.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J4: scene flow — every scene change through SceneLoader with its cover (fade, door or none), the
+// Scene flow — every scene change through SceneLoader with its cover (fade, door or none), the
 // previous and current scene names, and the scene music that waits for the cover to open.
 using System;
 using UnityEngine;

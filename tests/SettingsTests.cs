@@ -1,4 +1,4 @@
-// J13: settings — sound, joystick layout and language from the settings popup, kept in the save; the
+// Settings — sound, joystick layout and language from the settings popup, kept in the save; the
 // save/load, services and rating popups' branches.
 using System.Globalization;
 using UnityEngine;

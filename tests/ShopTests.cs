@@ -1,4 +1,4 @@
-// J8: shop — buy a shop weapon, develop and upgrade with the timer and the skip, buy schematics,
+// Shop — buy a shop weapon, develop and upgrade with the timer and the skip, buy schematics,
 // sell items, the daily supply box.
 using System;
 using System.Linq;
@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The main menu's parts that the shop and inventory tests drive (J8, J9), opened behind the
+/// The main menu's parts that the shop and inventory tests drive, opened behind the
 /// licence check, with the scene content that isn't written (prefab links, art) set as the scene
 /// would set it.
 /// </summary>

@@ -1,4 +1,4 @@
-// J19: the staff roll — the elevator comes down, the credit pages show one after another with the
+// The staff roll — the elevator comes down, the credit pages show one after another with the
 // staff-roll music, then the title; skip goes to the title at once.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J14: stage play — the GamePlay scene's roots load a stage from game data and play it.
+// Stage play — the GamePlay scene's roots load a stage from game data and play it.
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// J3: the title screen — start button after loading, the episode title, the door to the main menu;
+// The title screen — start button after loading, the episode title, the door to the main menu;
 // a language change refreshes GlobalUi's texts and fonts at the next title load.
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J15: the tutorial stage — TutorialManager leads the player through its steps.
+// The tutorial stage — TutorialManager leads the player through its steps.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -60,15 +60,7 @@ public class EnemyController : EnemyObject
 		this.hp = 0;
 		this.m_Hp = 0;
 		this.m_OriginalPosition = base.transform.position;
-		Transform cameraTarget = base.transform.Find("CameraTargetPosition");
-		if (cameraTarget != null)
-		{
-			this.cameraTargetTransform = cameraTarget;
-		}
-		else
-		{
-			this.cameraTargetTransform = base.transform;
-		}
+		this.ResetCameraTargetTransform();
 		Transform textBalloon = base.transform.Find("TextBalloonPosition");
 		if (textBalloon != null)
 		{
@@ -77,6 +69,19 @@ public class EnemyController : EnemyObject
 		else
 		{
 			this.textBalloonTransform = base.transform;
+		}
+	}
+
+	private void ResetCameraTargetTransform()
+	{
+		Transform cameraTarget = base.transform.Find("CameraTargetPosition");
+		if (cameraTarget != null)
+		{
+			this.cameraTargetTransform = cameraTarget;
+		}
+		else
+		{
+			this.cameraTargetTransform = base.transform;
 		}
 	}
 
@@ -98,8 +103,7 @@ public class EnemyController : EnemyObject
 		this.m_Hp = this.hp;
 		this.m_DieCount = 0;
 		this.m_EnemyType = EnemyType.Main;
-		Transform cameraTarget = base.transform.Find("CameraTargetPosition");
-		this.cameraTargetTransform = ((cameraTarget != null) ? cameraTarget : base.transform);
+		this.ResetCameraTargetTransform();
 		this.SetCameraTargetPositionToCenterOfEnemyObjects();
 		SceneSingleton<StageManager>.Instance.SetHpBar(base.gameObject, this.m_Hp, true);
 	}

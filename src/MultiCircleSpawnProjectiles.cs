@@ -83,14 +83,15 @@ public class MultiCircleSpawnProjectiles : MonoBehaviour
     private void MakeSpanProjectile(float distance, int count, bool isFirstLine)
     {
         // Positions are world offsets from the attack transform, which is the centre of the ring.
-        Vector3 position = m_AttackTransform.position;
+        Vector3 centre = m_AttackTransform.position;
+        Vector3 position = centre;
         float angle;
         for (int i = 0; i < count; i++)
         {
             // Ring spots are evenly spaced from angle 0; a count of 6 gives one every 60 degrees.
             angle = Mathf.PI * 2 / count * i;
-            position.x = m_AttackTransform.position.x + Mathf.Cos(angle) * distance;
-            position.y = m_AttackTransform.position.y + Mathf.Sin(angle) * distance;
+            position.x = centre.x + Mathf.Cos(angle) * distance;
+            position.y = centre.y + Mathf.Sin(angle) * distance;
 
             if (isFirstLine)
             {

@@ -147,21 +147,19 @@ public class Pascal : EnemyObject {
                 // start mid-route.
                 m_AreaAttackInterval -= Time.deltaTime;
                 if(m_AreaAttackInterval <= 0.0f) {
+                    m_AreaAttackInterval = m_DamageState == DamageState.Normal ? areaAttackInterval : areaAttackInterval_Damaged;
                     // Flame runs and missile volleys share one timer: after missileAttackCount
                     // flame attacks the next expiry goes to Attack3, and OnFinishAttack3 resets
-                    // the count so the cycle repeats.
+                    // the count so the cycle repeats. The timer is reloaded for either.
                     if(m_FireflameAttackCount < missileAttackCount) {
                         m_IsMovingForFireflameAttack = true;
 
-                        // The timer is reloaded here and on the Attack3 branch.
-                        m_AreaAttackInterval = m_DamageState == DamageState.Normal ? areaAttackInterval : areaAttackInterval_Damaged;
                         // A tight threshold lets the boss reach the flame spot almost exactly;
                         // StartMove changes it again on each later entry to Move.
                         m_FollowMove.ChangeThreshold(0.03f);
                         m_FollowMove.targetTransform = fireflameAttackPosition;
                     }
                     else {
-                        m_AreaAttackInterval = m_DamageState == DamageState.Normal ? areaAttackInterval : areaAttackInterval_Damaged;
                         SetState(State.Attack3);
                     }
                 }

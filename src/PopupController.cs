@@ -37,15 +37,14 @@ public class PopupController : MonoBehaviour
 
 	public void ClearAllPopup ()
 	{
-		// Clearing the delay flag stops Update from opening an entry after the queue is emptied.
-		bool wasInDelay = m_IsInDelay;
+		// A pending open means nothing is on screen; the gate it closed opens again. Clearing the
+		// delay flag stops Update from opening an entry after the queue is emptied.
+		if (m_IsInDelay)
+			m_CanPopup = true;
 		m_IsInDelay = false;
 		StopTimerPopups ();
 		if (m_Popup != null)
 			m_Popup.Clear ();
-		// A pending open means nothing is on screen; the gate it closed opens again.
-		if (wasInDelay)
-			m_CanPopup = true;
 	}
 
 	public void StopTimerPopups ()

@@ -42,6 +42,7 @@ public class FileIO : MonoBehaviour
             try
             {
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new SavedTypeBinder();
                 readData = bf.Deserialize(file);
             }
             catch (SerializationException e)
@@ -54,5 +55,21 @@ public class FileIO : MonoBehaviour
             }
         }
         return readData;
+    }
+
+    /// <summary>
+    /// The game saves only strings and the asset bundle hash list. A file naming any other type is
+    /// refused, so loading it creates nothing.
+    /// </summary>
+    private sealed class SavedTypeBinder : SerializationBinder
+    {
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            if (typeName == typeof(AssetBundleManifestHashInfo).FullName)
+            {
+                return typeof(AssetBundleManifestHashInfo);
+            }
+            throw new SerializationException("Unexpected type in save file: " + typeName);
+        }
     }
 }

@@ -27,6 +27,15 @@ public class LaunchTests : GameTest
         string licenceRow = File.ReadAllLines(SheetPath("Text")).First(l => l.StartsWith("Popup_AppLicensingError\t"));
         Assert.Contains(GameData.Instance.text["Popup_AppLicensingError"], licenceRow);
 
+        // The files FileIO keeps (the bundle hash list for offline starts, the local cloud save's
+        // text) load back; one that names any other type loads as nothing.
+        FileIO.Save(new AssetBundleManifestHashInfo { nameArray = new[] { "gamedata.assetbundle" }, hashArray = new[] { "0" } }, "Manifest");
+        Assert.Equal(new[] { "gamedata.assetbundle" }, ((AssetBundleManifestHashInfo)FileIO.Load("Manifest")).nameArray);
+        FileIO.Save("saved text", "CloudSave");
+        Assert.Equal("saved text", FileIO.Load("CloudSave"));
+        FileIO.Save(new List<string> { "saved text" }, "CloudSave");
+        Assert.Null(FileIO.Load("CloudSave"));
+
         int gold = Global.Instance.totalGold;
         Global.Instance.IncreaseTotalGold(250);
         Global.Instance.SaveResources();

@@ -321,6 +321,14 @@ public class AssetBundleLoader : MonoBehaviour
 			return "Android";
             case RuntimePlatform.IPhonePlayer:
                 return "iOS";
+            case RuntimePlatform.OSXEditor:
+            case RuntimePlatform.WindowsEditor:
+                // The editor loads the bundles built for the device platform it targets.
+#if UNITY_IOS
+                return "iOS";
+#else
+                return "Android";
+#endif
             default:
                 // Other platforms give null, which makes the manifest URL end in "/".
                 return null;

@@ -51,6 +51,8 @@ public class LaunchTests : GameTest
     [Fact]
     public void EveryBundleTheSheetsNameLoads()
     {
+        // Run in the editor, the loader reads the same platform folder as on the device.
+        Assert.Equal(AssetBundleLoader.GetPlatformFolderForAssetBundles(RuntimePlatform.Android), AssetBundleLoader.GetPlatformFolderForAssetBundles(RuntimePlatform.WindowsEditor));
         LoadGameDataAndSave();
         // The names as the loaders build them: stages and game modes with their maps
         // (StageLoadManager), the prologue and each chapter's cutscene (CutSceneLoadManager), the

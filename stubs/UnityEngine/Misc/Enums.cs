@@ -20,7 +20,9 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
+        OSXEditor = 0,
         OSXPlayer = 1,
+        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11
     }

@@ -92,6 +92,13 @@ public class UICenterOnChild : UnityEngine.EventSystems.EventTrigger
 
         Vector2 viewSize = targetScrollRect.GetComponent<RectTransform>().rect.size;
         m_MinIndex = Mathf.FloorToInt((type == GridLayoutGroup.Axis.Vertical ? viewSize.y : viewSize.x) / cellSize) - targetScrollContent.childCount - 1;
+        // A vertical list goes forward as its content moves up, a horizontal one as it moves left,
+        // so the horizontal cells count up from zero where the vertical ones count down.
+        if (type == GridLayoutGroup.Axis.Horizontal)
+        {
+            m_MaxIndex = -m_MinIndex;
+            m_MinIndex = 0;
+        }
 
         // Example: start 0, content at -450, cellSize 200 gives diffY 450 and index round(2.25) =
         // 2, so the target is -400.

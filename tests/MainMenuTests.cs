@@ -1,8 +1,10 @@
-// Main menu — stage selection by difficulty, chapter and floor, locked chapters, stage enter popup.
+// Main menu — stage selection by difficulty, chapter and floor, locked chapters, stage enter popup, a scroll list snapping to its cells.
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -165,6 +167,36 @@ public class MainMenuTests : GameTest
     {
         Global.Instance.AddStageClearScore("Waltz", 10f, 0);
         Global.Instance.SaveStages();
+    }
+
+    [Fact]
+    public void AFlungListSnapsToTheNearestCellOnEitherAxis()
+    {
+        foreach (GridLayoutGroup.Axis axis in new[] { GridLayoutGroup.Axis.Horizontal, GridLayoutGroup.Axis.Vertical })
+        {
+            // A 600 by 600 view over ten cells of 200, resting at the start.
+            ScrollRect scroll = new GameObject("List", typeof(RectTransform)).AddComponent<ScrollRect>();
+            scroll.GetComponent<RectTransform>().sizeDelta = new Vector2(600f, 600f);
+            scroll.content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+            for (int i = 0; i < 10; i++)
+            {
+                new GameObject("Cell", typeof(RectTransform)).transform.SetParent(scroll.content);
+            }
+            UICenterOnChild snap = scroll.gameObject.AddComponent<UICenterOnChild>();
+            snap.type = axis;
+            snap.targetScrollRect = scroll;
+            snap.cellSize = 200f;
+            StepFrames(1);
+
+            // Flung 2.25 cells forward (a horizontal list's content moves left, a vertical one's
+            // up), it settles two cells on.
+            bool horizontal = axis == GridLayoutGroup.Axis.Horizontal;
+            snap.OnBeginDrag(new PointerEventData(null));
+            scroll.content.anchoredPosition = horizontal ? new Vector2(-450f, 0f) : new Vector2(0f, 450f);
+            snap.OnEndDrag(new PointerEventData(null));
+            Vector2 cell = horizontal ? new Vector2(-400f, 0f) : new Vector2(0f, 400f);
+            StepUntil(() => scroll.content.anchoredPosition == cell);
+        }
     }
 
     [Fact]

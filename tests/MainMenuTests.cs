@@ -190,12 +190,11 @@ public class MainMenuTests : GameTest
 
             // Flung 2.25 cells forward (a horizontal list's content moves left, a vertical one's
             // up), it settles two cells on.
-            bool horizontal = axis == GridLayoutGroup.Axis.Horizontal;
+            Vector2 forward = axis == GridLayoutGroup.Axis.Horizontal ? new Vector2(-1f, 0f) : new Vector2(0f, 1f);
             snap.OnBeginDrag(new PointerEventData(null));
-            scroll.content.anchoredPosition = horizontal ? new Vector2(-450f, 0f) : new Vector2(0f, 450f);
+            scroll.content.anchoredPosition = forward * 450f;
             snap.OnEndDrag(new PointerEventData(null));
-            Vector2 cell = horizontal ? new Vector2(-400f, 0f) : new Vector2(0f, 400f);
-            StepUntil(() => scroll.content.anchoredPosition == cell);
+            StepUntil(() => scroll.content.anchoredPosition == forward * 400f);
         }
     }
 
